@@ -1,0 +1,84 @@
+using Debate.Services.Interfaces;
+
+namespace Debate.Services
+{
+    class SettingsService : ISettingsService
+    {
+        public void Reset()
+        {
+            Preferences.Remove("DebateTimerMinutes");
+            Preferences.Remove("DebateTimerEnabled");
+            Preferences.Remove("FlipWhiteTeamText");
+        }
+
+        private int _debatetimerMinutes = Preferences.Get("DebateTimerMinutes", 5);
+        public int DebateTimerMinutes
+        {
+            get
+            {
+                return _debatetimerMinutes;
+            }
+            set
+            {
+                if (_debatetimerMinutes == value)
+                    return;
+
+                _debatetimerMinutes = value;
+                Preferences.Set("DebateTimerMinutes", value);
+            }
+        }
+
+        private bool _debateTimerEnabled = Preferences.Get("DebateTimerEnabled", true);
+        public bool DebateTimerEnabled
+        {
+            get
+            {
+                return _debateTimerEnabled;
+            }
+            set
+            {
+                if (_debateTimerEnabled == value)
+                    return;
+
+                _debateTimerEnabled = value;
+                Preferences.Set("DebateTimerEnabled", value);
+            }
+        }
+
+
+        private bool _flipWhiteTeamText = Preferences.Get("FlipWhiteTeamText", false);
+        public bool FlipWhiteTeamText
+        {
+            get
+            {
+                return _flipWhiteTeamText;
+            }
+            set
+            {
+                if (_flipWhiteTeamText == value)
+                    return;
+
+                _flipWhiteTeamText = value;
+                Preferences.Set("FlipWhiteTeamText", value);
+            }
+        }
+
+
+        private bool _preferQuestionShortForm = Preferences.Get("PreferQuestionShortForm", false);
+        public bool PreferQuestionShortForm
+        {
+            get
+            {
+                return _preferQuestionShortForm;
+            }
+            set
+            {
+                if (_preferQuestionShortForm == value)
+                    return;
+
+                _preferQuestionShortForm = value;
+                Preferences.Set("PreferQuestionShortForm", value);
+            }
+        }
+    }
+}
