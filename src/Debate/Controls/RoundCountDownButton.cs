@@ -104,7 +104,7 @@ namespace Debate.Controls
         }
 
         public static readonly BindableProperty TimeRemainingProperty = BindableProperty.Create("TimeRemaining", typeof(TimeSpan), typeof(RoundCountDownButton), TimeSpan.Zero,
-                BindingMode.OneWayToSource, propertyChanged: TimeRemainingChanged);
+                BindingMode.TwoWay, propertyChanged: TimeRemainingChanged);
 
         public TimeSpan TimeRemaining
         {

@@ -1,0 +1,179 @@
+// Stand-in for Plugin.InAppBilling: supported and connects; the store answers unpaid (no products, no purchases)
+// unless a test's own call fills Products, Purchases or NextPurchase on InAppBillingImplementation.
+namespace Plugin.InAppBilling;
+
+public static class CrossInAppBilling
+{
+	private static readonly InAppBillingImplementation _current = new();
+
+	public static bool IsSupported => true;
+
+	public static IInAppBilling Current => _current;
+}
+
+public interface IInAppBilling
+{
+	Task<bool> ConnectAsync(bool enablePendingPurchases = true);
+
+	Task DisconnectAsync();
+
+	Task<IEnumerable<InAppBillingPurchase>> GetPurchasesAsync(ItemType itemType);
+
+	Task<IEnumerable<(string Id, bool Success)>> FinalizePurchaseAsync(params string[] transactionIdentifier);
+
+	Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds);
+
+	Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType, string obfuscatedAccountId = null, string obfuscatedProfileId = null, string subOfferToken = null);
+}
+
+/// <summary>The store stand-in. The app sees copies of what it holds; only a test changes Products, Purchases,
+/// NextPurchase and FinalizeSucceeds.</summary>
+public class InAppBillingImplementation : IInAppBilling
+{
+	private readonly object _lock = new();
+
+	/// <summary>The products the store sells (GetProductInfoAsync); none by default.</summary>
+	public List<InAppBillingProduct> Products { get; } = new();
+
+	/// <summary>The purchases the store holds (GetPurchasesAsync); none by default.</summary>
+	public List<InAppBillingPurchase> Purchases { get; } = new();
+
+	/// <summary>What the next PurchaseAsync of a product the store sells gives (then added to Purchases);
+	/// null: the buyer cancels.</summary>
+	public InAppBillingPurchase NextPurchase { get; set; }
+
+	/// <summary>Whether FinalizePurchaseAsync acknowledges the purchases it finds.</summary>
+	public bool FinalizeSucceeds { get; set; } = true;
+
+	public void Reset()
+	{
+		lock (_lock)
+		{
+			Products.Clear();
+			Purchases.Clear();
+			NextPurchase = null;
+			FinalizeSucceeds = true;
+		}
+	}
+
+	public Task<bool> ConnectAsync(bool enablePendingPurchases = true) => Task.FromResult(true);
+
+	public Task DisconnectAsync() => Task.CompletedTask;
+
+	public Task<IEnumerable<InAppBillingPurchase>> GetPurchasesAsync(ItemType itemType)
+	{
+		lock (_lock)
+			return Task.FromResult<IEnumerable<InAppBillingPurchase>>(Purchases.Select(p => p.Copy()).ToList());
+	}
+
+	public Task<IEnumerable<(string Id, bool Success)>> FinalizePurchaseAsync(params string[] transactionIdentifier)
+	{
+		lock (_lock)
+		{
+			var results = new List<(string Id, bool Success)>();
+			foreach (var id in transactionIdentifier)
+			{
+				var purchase = Purchases.FirstOrDefault(p => p.TransactionIdentifier == id);
+				var success = purchase != null && FinalizeSucceeds;
+				if (success)
+					purchase.IsAcknowledged = true;
+				results.Add((id, success));
+			}
+			return Task.FromResult<IEnumerable<(string Id, bool Success)>>(results);
+		}
+	}
+
+	public Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds)
+	{
+		lock (_lock)
+			return Task.FromResult<IEnumerable<InAppBillingProduct>>(Products.Where(p => productIds.Contains(p.ProductId)).Select(p => p.Copy()).ToList());
+	}
+
+	public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType, string obfuscatedAccountId = null, string obfuscatedProfileId = null, string subOfferToken = null)
+	{
+		lock (_lock)
+		{
+			if (!Products.Any(p => p.ProductId == productId))
+				return Task.FromException<InAppBillingPurchase>(new InAppBillingPurchaseException(PurchaseError.ItemUnavailable, "Product not found"));
+
+			var purchase = NextPurchase;
+			if (purchase == null)
+				return Task.FromException<InAppBillingPurchase>(new InAppBillingPurchaseException(PurchaseError.UserCancelled, "User cancelled"));
+
+			NextPurchase = null;
+			Purchases.Add(purchase);
+			return Task.FromResult(purchase.Copy());
+		}
+	}
+}
+
+public enum ItemType
+{
+	InAppPurchase,
+	Subscription,
+}
+
+public enum PurchaseState
+{
+	Purchased,
+	Canceled,
+	Refunded,
+	Purchasing,
+	Failed,
+	Restored,
+	Deferred,
+	FreeTrial,
+	PaymentPending,
+	Unknown,
+}
+
+public enum PurchaseError
+{
+	ItemUnavailable,
+	UserCancelled,
+}
+
+public class InAppBillingPurchaseException : Exception
+{
+	public InAppBillingPurchaseException(PurchaseError error, string message)
+		: base(message)
+	{
+		PurchaseError = error;
+	}
+
+	public PurchaseError PurchaseError { get; }
+}
+
+public class InAppBillingPurchase
+{
+	public string Id { get; set; }
+
+	public string TransactionIdentifier { get; set; }
+
+	public string ProductId { get; set; }
+
+	public PurchaseState State { get; set; }
+
+	public bool? IsAcknowledged { get; set; }
+
+	public string OriginalJson { get; set; }
+
+	public DateTime TransactionDateUtc { get; set; }
+
+	public string PurchaseToken { get; set; }
+
+	internal InAppBillingPurchase Copy() => (InAppBillingPurchase)MemberwiseClone();
+}
+
+public class InAppBillingProduct
+{
+	public string ProductId { get; set; }
+
+	public string Name { get; set; }
+
+	public string Description { get; set; }
+
+	public string LocalizedPrice { get; set; }
+
+	internal InAppBillingProduct Copy() => (InAppBillingProduct)MemberwiseClone();
+}

@@ -1,0 +1,25 @@
+// Stand-in for Microsoft.Maui.ApplicationModel.Communication.Email: the message is handed to the host (the mail app).
+namespace Microsoft.Maui.ApplicationModel.Communication;
+
+public static class Email
+{
+	public static Task ComposeAsync(EmailMessage message)
+	{
+		ArgumentNullException.ThrowIfNull(message);
+		Stubs.Phone.Hand("mail", message);
+		return Task.CompletedTask;
+	}
+}
+
+public class EmailMessage
+{
+	public string Subject { get; set; }
+
+	public string Body { get; set; }
+
+	public List<string> To { get; set; } = new();
+
+	public List<string> Cc { get; set; } = new();
+
+	public List<string> Bcc { get; set; } = new();
+}

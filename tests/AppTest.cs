@@ -1,0 +1,29 @@
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Debate.Tests;
+
+/// <summary>Starts the app on the host stand-in with a data folder of its own.</summary>
+public abstract class AppTest : IDisposable
+{
+	protected readonly string DataDirectory = Directory.CreateTempSubdirectory("debate-test").FullName;
+	protected PhoneHost Host;
+
+	protected PhoneHost Start()
+	{
+		Host?.Dispose();
+		Host = PhoneHost.Start(MauiProgram.CreateMauiApp, DataDirectory);
+		return Host;
+	}
+
+	protected PhoneHost StartOnMain()
+	{
+		Start().WaitFor("Classroom");
+		return Host;
+	}
+
+	public virtual void Dispose()
+	{
+		Host?.Dispose();
+		Assert.Empty(Host?.Errors ?? []);
+	}
+}
