@@ -4,7 +4,6 @@ namespace Android.Views;
 [Flags]
 public enum WindowManagerFlags
 {
-	KeepScreenOn = 128,
 	Fullscreen = 1024,
 }
 

@@ -9,12 +9,6 @@ public static class Preferences
 {
 	private static readonly object _lock = new();
 
-	public static bool ContainsKey(string key)
-	{
-		lock (_lock)
-			return Load().ContainsKey(key);
-	}
-
 	public static void Remove(string key)
 	{
 		lock (_lock)
@@ -28,14 +22,10 @@ public static class Preferences
 	public static string Get(string key, string defaultValue) => GetValue(key, defaultValue);
 	public static int Get(string key, int defaultValue) => GetValue(key, defaultValue);
 	public static bool Get(string key, bool defaultValue) => GetValue(key, defaultValue);
-	public static long Get(string key, long defaultValue) => GetValue(key, defaultValue);
-	public static double Get(string key, double defaultValue) => GetValue(key, defaultValue);
 
 	public static void Set(string key, string value) => SetValue(key, value == null ? null : JsonValue.Create(value));
 	public static void Set(string key, int value) => SetValue(key, JsonValue.Create(value));
 	public static void Set(string key, bool value) => SetValue(key, JsonValue.Create(value));
-	public static void Set(string key, long value) => SetValue(key, JsonValue.Create(value));
-	public static void Set(string key, double value) => SetValue(key, JsonValue.Create(value));
 
 	private static T GetValue<T>(string key, T defaultValue)
 	{
