@@ -126,11 +126,6 @@ public class VisualElement : Element, IView, IAnimatable
 	public static readonly BindableProperty FlowDirectionProperty = BindableProperty.Create(nameof(FlowDirection), typeof(FlowDirection), typeof(VisualElement), FlowDirection.MatchParent);
 	public static readonly BindableProperty ZIndexProperty = BindableProperty.Create(nameof(ZIndex), typeof(int), typeof(VisualElement), 0);
 
-	public VisualElement()
-	{
-		Behaviors = new ElementCollection<Behavior>(this);
-	}
-
 	public bool IsVisible { get => (bool)GetValue(IsVisibleProperty); set => SetValue(IsVisibleProperty, value); }
 	public bool InputTransparent { get => (bool)GetValue(InputTransparentProperty); set => SetValue(InputTransparentProperty, value); }
 	public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
@@ -146,14 +141,12 @@ public class VisualElement : Element, IView, IAnimatable
 	public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
 	public FlowDirection FlowDirection { get => (FlowDirection)GetValue(FlowDirectionProperty); set => SetValue(FlowDirectionProperty, value); }
 	public int ZIndex { get => (int)GetValue(ZIndexProperty); set => SetValue(ZIndexProperty, value); }
-	public IList<Behavior> Behaviors { get; }
+	public IList<Behavior> Behaviors { get; } = new List<Behavior>();
 	public ResourceDictionary Resources { get; set; } = new();
 
 	public Rect Bounds { get; private set; } = new(0, 0, -1, -1);
 	public double Width => Bounds.Width;
 	public double Height => Bounds.Height;
-
-	public override IEnumerable<Element> LogicalChildren => Behaviors.OfType<Element>();
 
 	// IView: what a layout manager reads and calls.
 	public Visibility Visibility => IsVisible ? Visibility.Visible : Visibility.Collapsed;
@@ -207,7 +200,7 @@ public class View : VisualElement
 	public LayoutOptions VerticalOptions { get => (LayoutOptions)GetValue(VerticalOptionsProperty); set => SetValue(VerticalOptionsProperty, value); }
 	public IList<GestureRecognizer> GestureRecognizers { get; }
 
-	public override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(GestureRecognizers);
+	public override IEnumerable<Element> LogicalChildren => GestureRecognizers;
 }
 
 public class GestureRecognizer : Element { }
