@@ -65,6 +65,8 @@ public sealed class PhoneHost : IDisposable
 	{
 		Phone.HandedOver -= OnHanded;
 		_loop.Stop();
+		if (MainThread.Loop == _loop)
+			MainThread.Loop = null;
 	}
 
 	/// <summary>Runs the action on the main thread and waits for it.</summary>
