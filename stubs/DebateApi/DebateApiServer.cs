@@ -11,7 +11,7 @@ namespace DebateApi;
 public class DebateApiServer : IDisposable
 {
 	private const int MaxHeaderBytes = 64 * 1024;
-	private static readonly JsonSerializerOptions _jsonOptions = new() { PropertyNameCaseInsensitive = true };
+	private static readonly JsonSerializerOptions _jsonOptions = new() { PropertyNamingPolicy = JsonNamingPolicy.CamelCase };
 
 	private readonly List<(string Language, string Question)> _ideas = new();
 	private TcpListener _listener;
