@@ -1,7 +1,6 @@
 using Android.Views;
 using Debate.Controls;
 using Debate.Services.Interfaces;
-using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 

@@ -1,6 +1,5 @@
 using Debate.Models;
 using Debate.Services.Interfaces;
-using Microsoft.Extensions.DependencyInjection;
 
 namespace Debate.Tests;
 

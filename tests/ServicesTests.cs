@@ -1,6 +1,5 @@
 using Debate.Models;
 using Debate.Services.Interfaces;
-using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.ApplicationModel.Communication;
 
 namespace Debate.Tests;
