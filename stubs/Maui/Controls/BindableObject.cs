@@ -66,7 +66,6 @@ public abstract class BindableObject : INotifyPropertyChanged
 	bool _bindingContextSet;
 
 	public event PropertyChangedEventHandler PropertyChanged;
-	public event EventHandler BindingContextChanged;
 
 	public object BindingContext
 	{
@@ -96,7 +95,6 @@ public abstract class BindableObject : INotifyPropertyChanged
 
 	protected virtual void OnBindingContextChanged()
 	{
-		BindingContextChanged?.Invoke(this, EventArgs.Empty);
 		OnPropertyChanged(nameof(BindingContext));
 	}
 
@@ -130,17 +128,6 @@ public abstract class BindableObject : INotifyPropertyChanged
 		property.PropertyChanged?.Invoke(this, old, value);
 		if (!fromBinding && _bindings.TryGetValue(property, out var binding))
 			binding.PushToSource(value);
-	}
-
-	public void ClearValue(BindableProperty property)
-	{
-		var old = GetValue(property);
-		_values.Remove(property);
-		var value = GetValue(property);
-		if (Equals(old, value))
-			return;
-		OnPropertyChanged(property.PropertyName);
-		property.PropertyChanged?.Invoke(this, old, value);
 	}
 
 	public void SetBinding(BindableProperty targetProperty, BindingBase binding)

@@ -54,11 +54,7 @@ public class ContentView : View
 	}
 }
 
-public class Frame : ContentView
-{
-	public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(float), typeof(Frame), -1f);
-	public float CornerRadius { get => (float)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
-}
+public class Frame : ContentView { }
 
 public class Border : ContentView { }
 
@@ -213,7 +209,6 @@ public class Command : ICommand
 	public event EventHandler CanExecuteChanged;
 	public bool CanExecute(object parameter) => _canExecute?.Invoke(parameter) ?? true;
 	public void Execute(object parameter) => _execute(parameter);
-	public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 }
 
 public class DataTemplate

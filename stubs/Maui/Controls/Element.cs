@@ -158,13 +158,11 @@ public class VisualElement : Element, IView, IAnimatable
 	public double MaximumHeight => double.PositiveInfinity;
 	public Thickness Margin { get => (Thickness)GetValue(View.MarginProperty); set => SetValue(View.MarginProperty, value); }
 
-	public Size DesiredSize { get; private set; }
-
 	public Size Measure(double widthConstraint, double heightConstraint)
 	{
 		var margin = Margin;
 		var size = MeasureOverride(widthConstraint - margin.HorizontalThickness, heightConstraint - margin.VerticalThickness);
-		return DesiredSize = new Size(size.Width + margin.HorizontalThickness, size.Height + margin.VerticalThickness);
+		return new Size(size.Width + margin.HorizontalThickness, size.Height + margin.VerticalThickness);
 	}
 
 	protected virtual Size MeasureOverride(double widthConstraint, double heightConstraint)

@@ -250,15 +250,12 @@ namespace Microsoft.Maui.Controls
 		public static readonly BindableProperty RowProperty = BindableProperty.CreateAttached("Row", typeof(int), typeof(Grid), 0);
 		public static readonly BindableProperty ColumnProperty = BindableProperty.CreateAttached("Column", typeof(int), typeof(Grid), 0);
 		public static readonly BindableProperty RowSpanProperty = BindableProperty.CreateAttached("RowSpan", typeof(int), typeof(Grid), 1);
-		public static readonly BindableProperty ColumnSpanProperty = BindableProperty.CreateAttached("ColumnSpan", typeof(int), typeof(Grid), 1);
-		public static readonly BindableProperty RowSpacingProperty = BindableProperty.Create(nameof(RowSpacing), typeof(double), typeof(Grid), 0.0);
 		public static readonly BindableProperty ColumnSpacingProperty = BindableProperty.Create(nameof(ColumnSpacing), typeof(double), typeof(Grid), 0.0);
 		public static readonly BindableProperty RowDefinitionsProperty = BindableProperty.Create(nameof(RowDefinitions), typeof(RowDefinitionCollection), typeof(Grid), null,
 			defaultValueCreator: _ => new RowDefinitionCollection());
 		public static readonly BindableProperty ColumnDefinitionsProperty = BindableProperty.Create(nameof(ColumnDefinitions), typeof(ColumnDefinitionCollection), typeof(Grid), null,
 			defaultValueCreator: _ => new ColumnDefinitionCollection());
 
-		public double RowSpacing { get => (double)GetValue(RowSpacingProperty); set => SetValue(RowSpacingProperty, value); }
 		public double ColumnSpacing { get => (double)GetValue(ColumnSpacingProperty); set => SetValue(ColumnSpacingProperty, value); }
 		public RowDefinitionCollection RowDefinitions { get => (RowDefinitionCollection)GetValue(RowDefinitionsProperty); set => SetValue(RowDefinitionsProperty, value); }
 		public ColumnDefinitionCollection ColumnDefinitions { get => (ColumnDefinitionCollection)GetValue(ColumnDefinitionsProperty); set => SetValue(ColumnDefinitionsProperty, value); }
@@ -269,8 +266,6 @@ namespace Microsoft.Maui.Controls
 		public static void SetColumn(BindableObject b, int value) => b.SetValue(ColumnProperty, value);
 		public static int GetRowSpan(BindableObject b) => (int)b.GetValue(RowSpanProperty);
 		public static void SetRowSpan(BindableObject b, int value) => b.SetValue(RowSpanProperty, value);
-		public static int GetColumnSpan(BindableObject b) => (int)b.GetValue(ColumnSpanProperty);
-		public static void SetColumnSpan(BindableObject b, int value) => b.SetValue(ColumnSpanProperty, value);
 
 		protected override ILayoutManager CreateLayoutManager() => new OverlayLayoutManager(this);
 	}

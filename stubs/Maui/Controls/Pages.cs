@@ -7,13 +7,11 @@ namespace Microsoft.Maui.Controls
 	public class Page : VisualElement
 	{
 		public static readonly BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(Page), null);
-		public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Page), Thickness.Zero);
 
 		public event EventHandler Appearing;
 		public event EventHandler Disappearing;
 
 		public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
-		public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
 
 		public virtual INavigation Navigation => (Parent as NavigationPage)?.Navigation ?? (Parent as Page)?.Navigation;
 
@@ -174,11 +172,7 @@ namespace Microsoft.Maui.Controls.Internals
 
 namespace Microsoft.Maui
 {
-	public class Keyboard
-	{
-		public static Keyboard Default { get; } = new();
-		public static Keyboard Text { get; } = new();
-	}
+	public class Keyboard { }
 
 	public interface IApplication { }
 }
