@@ -6,7 +6,7 @@ public class PremiumTests : AppTest
 {
 	const string Lock = "(materialicons_lock_open_fill_24.png)";
 
-	static InAppBillingPurchase Premium(PurchaseState state) => new() { Id = "1", TransactionIdentifier = "t1", ProductId = "premium_packs", State = state, IsAcknowledged = false };
+	static InAppBillingPurchase Premium(PurchaseState state) => new() { TransactionIdentifier = "t1", ProductId = "premium_packs", State = state, IsAcknowledged = false };
 
 	/// <summary>The premium pack's lines, from the line before its name (its badge or icon) to its button.</summary>
 	string WorldIssues()

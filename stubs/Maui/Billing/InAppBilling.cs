@@ -146,8 +146,6 @@ public class InAppBillingPurchaseException : Exception
 
 public class InAppBillingPurchase
 {
-	public string Id { get; set; }
-
 	public string TransactionIdentifier { get; set; }
 
 	public string ProductId { get; set; }
@@ -157,10 +155,6 @@ public class InAppBillingPurchase
 	public bool? IsAcknowledged { get; set; }
 
 	public string OriginalJson { get; set; }
-
-	public DateTime TransactionDateUtc { get; set; }
-
-	public string PurchaseToken { get; set; }
 
 	internal InAppBillingPurchase Copy() => (InAppBillingPurchase)MemberwiseClone();
 }

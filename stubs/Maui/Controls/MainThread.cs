@@ -80,14 +80,6 @@ namespace Stubs
 
 		public override void Post(SendOrPostCallback d, object state) => Post(() => d(state));
 
-		public override void Send(SendOrPostCallback d, object state)
-		{
-			if (IsCurrent)
-				d(state);
-			else
-				Microsoft.Maui.ApplicationModel.MainThread.InvokeOnMainThreadAsync(() => d(state)).Wait();
-		}
-
 		public void Stop() => _queue.CompleteAdding();
 
 		void Run()
