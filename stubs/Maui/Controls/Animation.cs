@@ -13,7 +13,7 @@ namespace Microsoft.Maui.Controls
 
 	public class Animation(Action<double> callback, double start = 0, double end = 1, Easing easing = null)
 	{
-		public void Commit(IAnimatable owner, string name, uint rate = 16, uint length = 250, Easing easing = null, Action<double, bool> finished = null, Func<bool> repeat = null)
+		public void Commit(IAnimatable owner, string name, uint rate = 16, uint length = 250, Easing easing = null, Action<double, bool> finished = null)
 		{
 			callback(end);
 			finished?.Invoke(end, false);
@@ -22,13 +22,13 @@ namespace Microsoft.Maui.Controls
 
 	public static class ViewExtensions
 	{
-		public static Task<bool> FadeTo(this VisualElement view, double opacity, uint length = 250, Easing easing = null)
+		public static Task<bool> FadeTo(this VisualElement view, double opacity, uint length = 250)
 		{
 			view.Opacity = opacity;
 			return Task.FromResult(true);
 		}
 
-		public static Task<bool> ScaleTo(this VisualElement view, double scale, uint length = 250, Easing easing = null)
+		public static Task<bool> ScaleTo(this VisualElement view, double scale, uint length = 250)
 		{
 			view.Scale = scale;
 			return Task.FromResult(true);

@@ -5,7 +5,7 @@ using System.Reflection;
 
 namespace Microsoft.Maui.Controls;
 
-public enum BindingMode { Default, TwoWay, OneWay, OneWayToSource, OneTime }
+public enum BindingMode { Default, TwoWay, OneWay }
 
 public sealed class BindableProperty
 {
@@ -14,41 +14,34 @@ public sealed class BindableProperty
 	public delegate object CoerceValueDelegate(BindableObject bindable, object value);
 	public delegate object CreateDefaultValueDelegate(BindableObject bindable);
 
-	BindableProperty(string propertyName, Type returnType, Type declaringType, object defaultValue, BindingMode defaultBindingMode,
-		ValidateValueDelegate validateValue, BindingPropertyChangedDelegate propertyChanged, CoerceValueDelegate coerceValue, CreateDefaultValueDelegate defaultValueCreator, bool isAttached)
+	BindableProperty(string propertyName, Type returnType, object defaultValue, BindingMode defaultBindingMode,
+		BindingPropertyChangedDelegate propertyChanged, CoerceValueDelegate coerceValue, CreateDefaultValueDelegate defaultValueCreator)
 	{
 		PropertyName = propertyName;
 		ReturnType = returnType;
-		DeclaringType = declaringType;
-		DefaultValue = defaultValue ?? (returnType.IsValueType ? Activator.CreateInstance(returnType) : null);
+		DefaultValue = defaultValue;
 		DefaultBindingMode = defaultBindingMode == BindingMode.Default ? BindingMode.OneWay : defaultBindingMode;
-		ValidateValue = validateValue;
 		PropertyChanged = propertyChanged;
 		CoerceValue = coerceValue;
 		DefaultValueCreator = defaultValueCreator;
-		IsAttached = isAttached;
 	}
 
 	public string PropertyName { get; }
 	public Type ReturnType { get; }
-	public Type DeclaringType { get; }
 	public object DefaultValue { get; }
 	public BindingMode DefaultBindingMode { get; }
-	public bool IsAttached { get; }
-	internal ValidateValueDelegate ValidateValue { get; }
 	internal BindingPropertyChangedDelegate PropertyChanged { get; }
 	internal CoerceValueDelegate CoerceValue { get; }
 	internal CreateDefaultValueDelegate DefaultValueCreator { get; }
 
 	public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null, BindingMode defaultBindingMode = BindingMode.OneWay,
-		ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangedDelegate propertyChanging = null,
-		CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-		=> new(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, coerceValue, defaultValueCreator, false);
+		BindingPropertyChangedDelegate propertyChanged = null, CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
+		=> new(propertyName, returnType, defaultValue, defaultBindingMode, propertyChanged, coerceValue, defaultValueCreator);
 
 	public static BindableProperty CreateAttached(string propertyName, Type returnType, Type declaringType, object defaultValue, BindingMode defaultBindingMode = BindingMode.OneWay,
 		ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangedDelegate propertyChanging = null,
 		CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-		=> new(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, coerceValue, defaultValueCreator, true);
+		=> new(propertyName, returnType, defaultValue, defaultBindingMode, propertyChanged, coerceValue, defaultValueCreator);
 
 	internal object Convert(object value)
 	{
@@ -114,8 +107,6 @@ public abstract class BindableObject : INotifyPropertyChanged
 	internal void SetValue(BindableProperty property, object value, bool fromBinding)
 	{
 		value = property.Convert(value);
-		if (property.ValidateValue != null && !property.ValidateValue(this, value))
-			throw new ArgumentException($"Value is an invalid value for {property.PropertyName}", nameof(value));
 		if (property.CoerceValue != null)
 			value = property.CoerceValue(this, value);
 
@@ -132,7 +123,6 @@ public abstract class BindableObject : INotifyPropertyChanged
 
 	public void SetBinding(BindableProperty targetProperty, BindingBase binding)
 	{
-		RemoveBinding(targetProperty);
 		_bindings[targetProperty] = binding;
 		binding.Attach(this, targetProperty);
 		binding.Apply(BindingContext);
@@ -158,7 +148,7 @@ public abstract class BindingBase
 	internal abstract void PushToSource(object value);
 }
 
-/// <summary>A binding to a property path (dotted names) of the source or of the target's BindingContext.</summary>
+/// <summary>A binding to a property of the source or of the target's BindingContext.</summary>
 public class Binding : BindingBase
 {
 	BindableObject _target;
@@ -166,9 +156,7 @@ public class Binding : BindingBase
 	INotifyPropertyChanged _observed;
 	object _context;
 
-	public Binding() { }
-
-	public Binding(string path, BindingMode mode = BindingMode.Default, object converter = null, object converterParameter = null, string stringFormat = null, object source = null)
+	public Binding(string path, BindingMode mode = BindingMode.Default, object source = null)
 	{
 		Path = path;
 		Mode = mode;
@@ -197,49 +185,29 @@ public class Binding : BindingBase
 		if (_target == null)
 			return;
 		_context = Source ?? context;
-		var mode = EffectiveMode;
-		Observe(mode is BindingMode.OneWay or BindingMode.TwoWay ? Owner(_context) as INotifyPropertyChanged : null);
+		Observe(_context as INotifyPropertyChanged);
 		if (_context == null)
 			return;
-		if (mode == BindingMode.OneWayToSource)
-			PushToSource(_target.GetValue(_property));
-		else if (TryRead(out var value))
+		if (TryRead(out var value))
 			_target.SetValue(_property, value, fromBinding: true);
 	}
 
 	internal override void PushToSource(object value)
 	{
-		if (_target == null || EffectiveMode is not (BindingMode.TwoWay or BindingMode.OneWayToSource))
+		if (_target == null || EffectiveMode != BindingMode.TwoWay)
 			return;
-		var owner = Owner(_context);
-		var property = owner?.GetType().GetProperty(LastName, BindingFlags.Public | BindingFlags.Instance);
-		if (property == null || !property.CanWrite)
+		var owner = _context;
+		var property = owner?.GetType().GetProperty(Path, BindingFlags.Public | BindingFlags.Instance);
+		if (property == null)
 			return;
 		property.SetValue(owner, value == null || property.PropertyType.IsInstanceOfType(value) ? value : Xaml.ValueConverter.Convert(value, property.PropertyType));
 	}
 
-	string[] Parts => string.IsNullOrEmpty(Path) || Path == "." ? Array.Empty<string>() : Path.Split('.');
-	string LastName => Parts.LastOrDefault();
-
-	object Owner(object context)
-	{
-		var parts = Parts;
-		for (var i = 0; i < parts.Length - 1 && context != null; i++)
-			context = context.GetType().GetProperty(parts[i])?.GetValue(context);
-		return context;
-	}
-
 	bool TryRead(out object value)
 	{
-		value = _context;
-		foreach (var part in Parts)
-		{
-			var property = value?.GetType().GetProperty(part, BindingFlags.Public | BindingFlags.Instance);
-			if (property == null)
-				return false;
-			value = property.GetValue(value);
-		}
-		return true;
+		var property = _context?.GetType().GetProperty(Path, BindingFlags.Public | BindingFlags.Instance);
+		value = property?.GetValue(_context);
+		return property != null;
 	}
 
 	void Observe(INotifyPropertyChanged source)
@@ -253,7 +221,7 @@ public class Binding : BindingBase
 
 	void OnSourceChanged(object sender, PropertyChangedEventArgs e)
 	{
-		if (_target != null && (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == LastName) && TryRead(out var value))
+		if (_target != null && e.PropertyName == Path && TryRead(out var value))
 			_target.SetValue(_property, value, fromBinding: true);
 	}
 }

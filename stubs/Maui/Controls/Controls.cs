@@ -5,25 +5,18 @@ using Microsoft.Maui.Graphics;
 
 namespace Microsoft.Maui.Controls;
 
-public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
-public enum Aspect { AspectFit, AspectFill, Fill, Center }
-public enum FlowDirection { MatchParent, LeftToRight, RightToLeft }
+public enum FontAttributes { None = 0, Bold = 1 }
+public enum Aspect { AspectFit, Center }
+public enum FlowDirection { MatchParent, RightToLeft }
 
 public class Brush
 {
-	public static implicit operator Brush(Color color) => new SolidColorBrush(color);
-	internal static Brush Parse(string value) => new SolidColorBrush(Color.Parse(value));
-}
-
-public class SolidColorBrush(Color color) : Brush
-{
-	public Color Color { get; } = color;
+	public static implicit operator Brush(Color color) => new Brush();
 }
 
 public class ImageSource : Element
 {
-	public static implicit operator ImageSource(string file) => FromFile(file);
-	public static ImageSource FromFile(string file) => new FileImageSource { File = file };
+	public static implicit operator ImageSource(string file) => new FileImageSource { File = file };
 }
 
 public class FileImageSource : ImageSource
@@ -100,8 +93,7 @@ public class Label : View
 	public static readonly BindableProperty MaxLinesProperty = BindableProperty.Create(nameof(MaxLines), typeof(int), typeof(Label), -1);
 	public static readonly BindableProperty HorizontalTextAlignmentProperty = BindableProperty.Create(nameof(HorizontalTextAlignment), typeof(TextAlignment), typeof(Label), TextAlignment.Start);
 	public static readonly BindableProperty VerticalTextAlignmentProperty = BindableProperty.Create(nameof(VerticalTextAlignment), typeof(TextAlignment), typeof(Label), TextAlignment.Start);
-	public static readonly BindableProperty FormattedTextProperty = BindableProperty.Create(nameof(FormattedText), typeof(FormattedString), typeof(Label), null,
-		propertyChanged: (b, o, n) => ContentView.Adopt(b, o, n));
+	public static readonly BindableProperty FormattedTextProperty = BindableProperty.Create(nameof(FormattedText), typeof(FormattedString), typeof(Label), null);
 
 	public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
 	public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
@@ -111,8 +103,6 @@ public class Label : View
 	public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
 	public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty); set => SetValue(VerticalTextAlignmentProperty, value); }
 	public FormattedString FormattedText { get => (FormattedString)GetValue(FormattedTextProperty); set => SetValue(FormattedTextProperty, value); }
-
-	public override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Append(FormattedText).Where(e => e != null);
 }
 
 public class Button : View
@@ -120,26 +110,21 @@ public class Button : View
 	public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(Button), null);
 	public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(Button), null);
 	public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(Button), 14.0);
-	public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(Button), FontAttributes.None);
 	public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(int), typeof(Button), -1);
 	public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Button), Thickness.Zero);
 	public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(Button), null);
-	public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(Button), null);
 
 	public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
 	public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
 	public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
-	public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
 	public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
 	public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
 	public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
-	public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
 }
 
 public class Image : View
 {
-	public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(Image), null,
-		propertyChanged: (b, o, n) => ContentView.Adopt(b, o, n));
+	public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(Image), null);
 	public static readonly BindableProperty AspectProperty = BindableProperty.Create(nameof(Aspect), typeof(Aspect), typeof(Image), Aspect.AspectFit);
 
 	public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
@@ -189,8 +174,6 @@ public class Stepper : View
 public static class SemanticProperties
 {
 	public static readonly BindableProperty DescriptionProperty = BindableProperty.CreateAttached("Description", typeof(string), typeof(SemanticProperties), null);
-	public static string GetDescription(BindableObject bindable) => (string)bindable.GetValue(DescriptionProperty);
-	public static void SetDescription(BindableObject bindable, string value) => bindable.SetValue(DescriptionProperty, value);
 }
 
 public class Command : ICommand
@@ -223,43 +206,19 @@ public class DataTemplate
 public static class BindableLayout
 {
 	public static readonly BindableProperty ItemsSourceProperty = BindableProperty.CreateAttached("ItemsSource", typeof(IEnumerable), typeof(BindableLayout), null,
-		propertyChanged: (b, o, n) => Fill(b, o as IEnumerable, n as IEnumerable));
-	public static readonly BindableProperty ItemTemplateProperty = BindableProperty.CreateAttached("ItemTemplate", typeof(DataTemplate), typeof(BindableLayout), null,
-		propertyChanged: (b, o, n) => Fill(b, null, GetItemsSource(b)));
-	public static readonly BindableProperty EmptyViewTemplateProperty = BindableProperty.CreateAttached("EmptyViewTemplate", typeof(DataTemplate), typeof(BindableLayout), null,
-		propertyChanged: (b, o, n) => Fill(b, null, GetItemsSource(b)));
+		propertyChanged: (b, o, n) => Refill((Layout)b));
+	public static readonly BindableProperty ItemTemplateProperty = BindableProperty.CreateAttached("ItemTemplate", typeof(DataTemplate), typeof(BindableLayout), null);
+	public static readonly BindableProperty EmptyViewTemplateProperty = BindableProperty.CreateAttached("EmptyViewTemplate", typeof(DataTemplate), typeof(BindableLayout), null);
 
 	public static IEnumerable GetItemsSource(BindableObject b) => (IEnumerable)b.GetValue(ItemsSourceProperty);
-	public static void SetItemsSource(BindableObject b, IEnumerable value) => b.SetValue(ItemsSourceProperty, value);
 	public static DataTemplate GetItemTemplate(BindableObject b) => (DataTemplate)b.GetValue(ItemTemplateProperty);
-	public static void SetItemTemplate(BindableObject b, DataTemplate value) => b.SetValue(ItemTemplateProperty, value);
-	public static DataTemplate GetEmptyViewTemplate(BindableObject b) => (DataTemplate)b.GetValue(EmptyViewTemplateProperty);
-	public static void SetEmptyViewTemplate(BindableObject b, DataTemplate value) => b.SetValue(EmptyViewTemplateProperty, value);
-
-	static void Fill(BindableObject bindable, IEnumerable oldSource, IEnumerable source)
-	{
-		var layout = (Layout)bindable;
-		if (oldSource is System.Collections.Specialized.INotifyCollectionChanged oldObservable)
-			oldObservable.CollectionChanged -= layout.OnItemsChanged;
-		if (source is System.Collections.Specialized.INotifyCollectionChanged observable && !ReferenceEquals(oldSource, source))
-			observable.CollectionChanged += layout.OnItemsChanged;
-		Refill(layout);
-	}
 
 	internal static void Refill(Layout layout)
 	{
 		layout.Clear();
-		var items = GetItemsSource(layout)?.Cast<object>().ToList() ?? new List<object>();
-		var template = GetItemTemplate(layout);
-		if (items.Count == 0)
+		foreach (var item in GetItemsSource(layout)?.Cast<object>() ?? [])
 		{
-			if (GetEmptyViewTemplate(layout)?.CreateContent() is View empty)
-				layout.Add(empty);
-			return;
-		}
-		foreach (var item in items)
-		{
-			var view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
+			var view = (View)GetItemTemplate(layout).CreateContent();
 			view.BindingContext = item;
 			layout.Add(view);
 		}

@@ -21,12 +21,6 @@ public class ElementCollection<T>(Element owner) : Collection<T>
 			element.Parent = owner;
 	}
 
-	protected override void SetItem(int index, T item)
-	{
-		RemoveItem(index);
-		InsertItem(index, item);
-	}
-
 	protected override void RemoveItem(int index)
 	{
 		if (this[index] is Element element && element.Parent == owner)
@@ -74,14 +68,7 @@ public class Element : BindableObject
 	protected void InitializeComponent() => Xaml.Extensions.LoadFromXaml(this, GetType());
 }
 
-public class ResourceDictionary : Dictionary<string, object>
-{
-	public new object this[string key]
-	{
-		get => TryGetValue(key, out var value) ? value : throw new KeyNotFoundException($"The resource '{key}' is not present in the dictionary.");
-		set => base[key] = value;
-	}
-}
+public class ResourceDictionary : Dictionary<string, object> { }
 
 public class Setter
 {
@@ -111,7 +98,6 @@ public class VisualElement : Element, IView, IAnimatable
 {
 	public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create(nameof(IsVisible), typeof(bool), typeof(VisualElement), true);
 	public static readonly BindableProperty InputTransparentProperty = BindableProperty.Create(nameof(InputTransparent), typeof(bool), typeof(VisualElement), false);
-	public static readonly BindableProperty IsEnabledProperty = BindableProperty.Create(nameof(IsEnabled), typeof(bool), typeof(VisualElement), true);
 	public static readonly BindableProperty OpacityProperty = BindableProperty.Create(nameof(Opacity), typeof(double), typeof(VisualElement), 1.0);
 	public static readonly BindableProperty ScaleProperty = BindableProperty.Create(nameof(Scale), typeof(double), typeof(VisualElement), 1.0);
 	public static readonly BindableProperty RotationProperty = BindableProperty.Create(nameof(Rotation), typeof(double), typeof(VisualElement), 0.0);
@@ -128,7 +114,6 @@ public class VisualElement : Element, IView, IAnimatable
 
 	public bool IsVisible { get => (bool)GetValue(IsVisibleProperty); set => SetValue(IsVisibleProperty, value); }
 	public bool InputTransparent { get => (bool)GetValue(InputTransparentProperty); set => SetValue(InputTransparentProperty, value); }
-	public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
 	public double Opacity { get => (double)GetValue(OpacityProperty); set => SetValue(OpacityProperty, value); }
 	public double Scale { get => (double)GetValue(ScaleProperty); set => SetValue(ScaleProperty, value); }
 	public double Rotation { get => (double)GetValue(RotationProperty); set => SetValue(RotationProperty, value); }
@@ -173,8 +158,6 @@ public class VisualElement : Element, IView, IAnimatable
 		var margin = Margin;
 		Bounds = new Rect(bounds.X + margin.Left, bounds.Y + margin.Top, Math.Max(0, bounds.Width - margin.HorizontalThickness), Math.Max(0, bounds.Height - margin.VerticalThickness));
 		ArrangeOverride(Bounds);
-		OnPropertyChanged(nameof(Width));
-		OnPropertyChanged(nameof(Height));
 		return Bounds.Size;
 	}
 
@@ -206,8 +189,6 @@ public class GestureRecognizer : Element { }
 public class TapGestureRecognizer : GestureRecognizer
 {
 	public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(System.Windows.Input.ICommand), typeof(TapGestureRecognizer), null);
-	public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(TapGestureRecognizer), null);
 
 	public System.Windows.Input.ICommand Command { get => (System.Windows.Input.ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
-	public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
 }

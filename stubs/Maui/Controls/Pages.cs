@@ -13,7 +13,7 @@ namespace Microsoft.Maui.Controls
 
 		public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
 
-		public virtual INavigation Navigation => (Parent as NavigationPage)?.Navigation ?? (Parent as Page)?.Navigation;
+		public virtual INavigation Navigation => (Parent as NavigationPage)?.Navigation;
 
 		internal virtual void SendAppearing() => Appearing?.Invoke(this, EventArgs.Empty);
 		internal virtual void SendDisappearing() => Disappearing?.Invoke(this, EventArgs.Empty);
@@ -45,11 +45,8 @@ namespace Microsoft.Maui.Controls
 
 	public interface INavigation
 	{
-		IReadOnlyList<Page> NavigationStack { get; }
 		Task PushAsync(Page page);
-		Task PushAsync(Page page, bool animated);
 		Task<Page> PopAsync();
-		Task<Page> PopAsync(bool animated);
 	}
 
 	public class NavigationPage : Page, INavigation
@@ -61,14 +58,9 @@ namespace Microsoft.Maui.Controls
 		public NavigationPage(Page root) => Push(root);
 
 		public static bool GetHasNavigationBar(BindableObject page) => (bool)page.GetValue(HasNavigationBarProperty);
-		public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
 
 		public override INavigation Navigation => this;
-		public IReadOnlyList<Page> NavigationStack => _stack.ToList();
 		public Page CurrentPage => _stack.LastOrDefault();
-		public override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(_stack);
-
-		bool _shown;
 
 		void Push(Page page)
 		{
@@ -76,49 +68,31 @@ namespace Microsoft.Maui.Controls
 			page.Parent = this;
 		}
 
-		public Task PushAsync(Page page) => PushAsync(page, true);
-
-		public Task PushAsync(Page page, bool animated)
+		public Task PushAsync(Page page)
 		{
 			var previous = CurrentPage;
 			Push(page);
-			if (_shown)
-			{
-				previous?.SendDisappearing();
-				page.SendAppearing();
-			}
+			previous?.SendDisappearing();
+			page.SendAppearing();
 			return Task.CompletedTask;
 		}
 
-		public Task<Page> PopAsync() => PopAsync(true);
-
-		public Task<Page> PopAsync(bool animated)
+		public Task<Page> PopAsync()
 		{
 			if (_stack.Count <= 1)
 				return Task.FromResult<Page>(null);
 			var page = CurrentPage;
 			_stack.Remove(page);
-			if (_shown)
-			{
-				page.SendDisappearing();
-				CurrentPage.SendAppearing();
-			}
+			page.SendDisappearing();
+			CurrentPage.SendAppearing();
 			page.Parent = null;
 			return Task.FromResult(page);
 		}
 
 		internal override void SendAppearing()
 		{
-			_shown = true;
 			base.SendAppearing();
 			CurrentPage?.SendAppearing();
-		}
-
-		internal override void SendDisappearing()
-		{
-			_shown = false;
-			CurrentPage?.SendDisappearing();
-			base.SendDisappearing();
 		}
 	}
 
@@ -140,15 +114,10 @@ namespace Microsoft.Maui.Controls
 			get => _mainPage;
 			set
 			{
-				if (_mainPage != null)
-					_mainPage.Parent = null;
 				_mainPage = value;
-				if (value != null)
-					value.Parent = this;
+				value.Parent = this;
 			}
 		}
-
-		public override IEnumerable<Element> LogicalChildren => new[] { MainPage }.Where(p => p != null);
 
 		public void Quit() => Stubs.Phone.Hand("quit", null);
 
@@ -166,7 +135,6 @@ namespace Microsoft.Maui.Controls.Internals
 	public sealed class PreserveAttribute : Attribute
 	{
 		public bool AllMembers { get; set; }
-		public bool Conditional { get; set; }
 	}
 }
 

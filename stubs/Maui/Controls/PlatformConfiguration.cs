@@ -26,8 +26,8 @@ namespace Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific
 {
 	using FormsElement = Microsoft.Maui.Controls.Page;
 
-	public enum StatusBarHiddenMode { Default, True, False }
-	public enum UIStatusBarAnimation { None, Slide, Fade }
+	public enum StatusBarHiddenMode { Default, True }
+	public enum UIStatusBarAnimation { None, Fade }
 
 	public static class Page
 	{
@@ -46,7 +46,7 @@ namespace Microsoft.Maui.Controls.PlatformConfiguration.AndroidSpecific
 {
 	using FormsElement = Microsoft.Maui.Controls.Application;
 
-	public enum WindowSoftInputModeAdjust { Pan, Resize, Unspecified }
+	public enum WindowSoftInputModeAdjust { Pan, Resize }
 
 	public static class Application
 	{

@@ -6,19 +6,9 @@ namespace Stubs;
 
 public static class AppPackage
 {
-	private static Assembly _assembly;
-
-	/// <summary>The app's assembly; the host sets it at start. Unset, it is the loaded assembly that carries the app project's version.</summary>
-	public static Assembly Assembly
-	{
-		get => _assembly ?? AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => Metadata(a, "ApplicationVersion") != null)
-			?? throw new InvalidOperationException("No app assembly: set Stubs.AppPackage.Assembly.");
-		set => _assembly = value;
-	}
+	/// <summary>The app's assembly; the host sets it at start.</summary>
+	public static Assembly Assembly { get; set; }
 
 	internal static string Metadata(string key) =>
-		Metadata(Assembly, key) ?? throw new InvalidOperationException($"The app assembly {Assembly.GetName().Name} has no AssemblyMetadata \"{key}\".");
-
-	private static string Metadata(Assembly assembly, string key) =>
-		assembly.GetCustomAttributes<AssemblyMetadataAttribute>().FirstOrDefault(a => a.Key == key)?.Value;
+		Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == key).Value;
 }

@@ -4,7 +4,7 @@ namespace Stubs;
 
 public static class Phone
 {
-	public static string DataDirectory { get; set; } = Path.Combine(Path.GetTempPath(), "debate-phone");
+	public static string DataDirectory { get; set; }
 
 	/// <summary>What the app handed to the phone, in order: ("mail", EmailMessage), ("review", appId), ("listing", appId), ("quit", null).</summary>
 	public static List<(string What, object Item)> Handed { get; } = new();

@@ -33,7 +33,6 @@ public sealed class PhoneHost : IDisposable
 
 	public static PhoneHost Start(Func<MauiApp> createMauiApp, string dataDirectory)
 	{
-		MainThread.Loop?.Stop();
 		var host = new PhoneHost(MainThread.Loop = new MainLoop());
 		Phone.DataDirectory = dataDirectory;
 		lock (Phone.Handed)
@@ -96,8 +95,6 @@ public sealed class PhoneHost : IDisposable
 	{
 		var lines = new List<ScreenLine>();
 		void Add(string text, object target) => lines.Add(new ScreenLine(lines.Count + 1, text, target));
-		if (HasQuit)
-			return lines;
 		var top = Top;
 		if (top is Alert alert)
 		{
@@ -138,7 +135,7 @@ public sealed class PhoneHost : IDisposable
 				add($"({(image.Source as FileImageSource)?.File})", image);
 				break;
 			case AvatarView avatar:
-				add($"({(avatar.ImageSource as FileImageSource)?.File ?? avatar.Text})", avatar);
+				add($"({(avatar.ImageSource as FileImageSource)?.File})", avatar);
 				break;
 			case Entry entry:
 				add($"[entry: {entry.Text}]", entry);
@@ -148,9 +145,6 @@ public sealed class PhoneHost : IDisposable
 				break;
 			case Stepper stepper:
 				add($"[stepper: - {stepper.Value} +]", stepper);
-				break;
-			case SKCanvasView canvas:
-				add("[canvas]", canvas);
 				break;
 		}
 		IEnumerable<Element> children = element switch
@@ -187,8 +181,6 @@ public sealed class PhoneHost : IDisposable
 
 	public void Tap(string text, int nth = 0) => Tap(Find(text, nth));
 
-	public void Tap(int number) => Tap(Screen().Single(l => l.Number == number));
-
 	public void Tap(ScreenLine line) => Run(() =>
 	{
 		switch (line.Target)
@@ -197,11 +189,11 @@ public sealed class PhoneHost : IDisposable
 				answer.Item1.Answer(answer.Item2);
 				return;
 			case Button button:
-				if (button.IsEnabled && button.Command?.CanExecute(button.CommandParameter) != false)
-					button.Command?.Execute(button.CommandParameter);
+				if (button.Command?.CanExecute(null) != false)
+					button.Command?.Execute(null);
 				return;
 			case ImageButton imageButton:
-				if (imageButton.IsEnabled && imageButton.Command?.CanExecute(null) != false)
+				if (imageButton.Command?.CanExecute(null) != false)
 					imageButton.Command?.Execute(null);
 				return;
 			case Switch toggle:
@@ -219,8 +211,8 @@ public sealed class PhoneHost : IDisposable
 			var tap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
 			if (tap != null)
 			{
-				if (tap.Command?.CanExecute(tap.CommandParameter) != false)
-					tap.Command?.Execute(tap.CommandParameter);
+				if (tap.Command?.CanExecute(null) != false)
+					tap.Command?.Execute(null);
 				return;
 			}
 		}

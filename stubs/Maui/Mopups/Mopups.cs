@@ -52,8 +52,6 @@ namespace Mopups.Services
 
 		public Task PopAsync(bool animate = true)
 		{
-			if (_stack.Count == 0)
-				throw new InvalidOperationException("No Page in PopupStack");
 			var page = _stack[^1];
 			_stack.RemoveAt(_stack.Count - 1);
 			page.SendDisappearing();

@@ -14,7 +14,7 @@ namespace CommunityToolkit.Maui
 
 namespace CommunityToolkit.Maui.Core
 {
-	public enum StatusBarStyle { Default, LightContent, DarkContent }
+	public enum StatusBarStyle { Default, DarkContent }
 }
 
 namespace CommunityToolkit.Maui.Extensions
@@ -49,7 +49,6 @@ namespace CommunityToolkit.Maui.Views
 	public class AvatarView : Border
 	{
 		public static readonly BindableProperty ImageSourceProperty = BindableProperty.Create(nameof(ImageSource), typeof(ImageSource), typeof(AvatarView), null);
-		public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(AvatarView), "?");
 		public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(AvatarView), null);
 		public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(AvatarView), null);
 		public static readonly BindableProperty BorderWidthProperty = BindableProperty.Create(nameof(BorderWidth), typeof(double), typeof(AvatarView), 1.0);
@@ -57,7 +56,6 @@ namespace CommunityToolkit.Maui.Views
 		public static readonly BindableProperty ShowImageBorderProperty = BindableProperty.Create(nameof(ShowImageBorder), typeof(bool), typeof(AvatarView), false);
 
 		public ImageSource ImageSource { get => (ImageSource)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }
-		public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
 		public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
 		public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
 		public double BorderWidth { get => (double)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }
