@@ -1,5 +1,5 @@
-// Stand-in for Microsoft.Maui's layouts and layout managers: a layout's manager runs when the layout is
-// measured or arranged; there is no layout pass of its own.
+// Stand-in for Microsoft.Maui's layouts and layout managers: a layout holds its children; there is no layout
+// pass, so no layout manager runs.
 using System.Collections;
 using System.Collections.Specialized;
 using Microsoft.Maui.Graphics;
@@ -7,8 +7,8 @@ using Microsoft.Maui.Layouts;
 
 namespace Microsoft.Maui
 {
-	public enum Visibility { Visible, Hidden, Collapsed }
-	public enum TextAlignment { Start, Center, End, Justify }
+	public enum Visibility { Visible, Collapsed }
+	public enum TextAlignment { Start, Center }
 
 	public interface IView
 	{
@@ -35,14 +35,12 @@ namespace Microsoft.Maui
 		public Thickness(double uniformSize) : this(uniformSize, uniformSize, uniformSize, uniformSize) { }
 		public Thickness(double horizontalSize, double verticalSize) : this(horizontalSize, verticalSize, horizontalSize, verticalSize) { }
 
-		public double Left { get; set; } = left;
-		public double Top { get; set; } = top;
-		public double Right { get; set; } = right;
-		public double Bottom { get; set; } = bottom;
+		public double Left { get; } = left;
+		public double Top { get; } = top;
+		public double Right { get; } = right;
+		public double Bottom { get; } = bottom;
 		public double HorizontalThickness => Left + Right;
 		public double VerticalThickness => Top + Bottom;
-
-		public static implicit operator Thickness(double uniformSize) => new(uniformSize);
 
 		internal static Thickness Parse(string value)
 		{
@@ -62,14 +60,10 @@ namespace Microsoft.Maui.Layouts
 {
 	public interface ILayoutManager
 	{
-		Size Measure(double widthConstraint, double heightConstraint);
-		Size ArrangeChildren(Rect bounds);
 	}
 
-	public abstract class LayoutManager(Controls.Layout layout) : ILayoutManager
+	public abstract class LayoutManager : ILayoutManager
 	{
-		public Controls.Layout Layout { get; } = layout;
-
 		public abstract Size Measure(double widthConstraint, double heightConstraint);
 		public abstract Size ArrangeChildren(Rect bounds);
 
@@ -84,60 +78,18 @@ namespace Microsoft.Maui.Layouts
 		}
 	}
 
-	/// <summary>Stacks the visible children vertically with the layout's spacing.</summary>
-	public class StackLayoutManager(IStackLayout stack) : LayoutManager((Controls.Layout)stack)
+	public abstract class StackLayoutManager(IStackLayout stack) : LayoutManager
 	{
 		public IStackLayout Stack { get; } = stack;
-
-		public override Size Measure(double widthConstraint, double heightConstraint)
-		{
-			var sizes = Layout.Where(v => v.Visibility != Visibility.Collapsed).Select(v => v.Measure(widthConstraint, heightConstraint)).ToList();
-			var height = sizes.Sum(s => s.Height) + Math.Max(0, sizes.Count - 1) * Stack.Spacing + Layout.Padding.VerticalThickness;
-			var width = sizes.Select(s => s.Width).DefaultIfEmpty(0).Max() + Layout.Padding.HorizontalThickness;
-			return new Size(ResolveConstraints(widthConstraint, Stack.Width, width, Stack.MinimumWidth, Stack.MaximumWidth),
-				ResolveConstraints(heightConstraint, Stack.Height, height, Stack.MinimumHeight, Stack.MaximumHeight));
-		}
-
-		public override Size ArrangeChildren(Rect bounds)
-		{
-			var y = bounds.Top + Layout.Padding.Top;
-			foreach (var view in Layout.Where(v => v.Visibility != Visibility.Collapsed))
-			{
-				var height = view.Measure(bounds.Width - Layout.Padding.HorizontalThickness, double.PositiveInfinity).Height;
-				view.Arrange(new Rect(bounds.Left + Layout.Padding.Left, y, bounds.Width - Layout.Padding.HorizontalThickness, height));
-				y += height + Stack.Spacing;
-			}
-			return bounds.Size;
-		}
-	}
-
-	/// <summary>Gives every child the whole of the layout's bounds.</summary>
-	public class OverlayLayoutManager(Controls.Layout layout) : LayoutManager(layout)
-	{
-		public override Size Measure(double widthConstraint, double heightConstraint)
-		{
-			var sizes = Layout.Where(v => v.Visibility != Visibility.Collapsed).Select(v => v.Measure(widthConstraint, heightConstraint)).ToList();
-			return new Size(ResolveConstraints(widthConstraint, ((IView)Layout).Width, sizes.Select(s => s.Width).DefaultIfEmpty(0).Max() + Layout.Padding.HorizontalThickness),
-				ResolveConstraints(heightConstraint, ((IView)Layout).Height, sizes.Select(s => s.Height).DefaultIfEmpty(0).Max() + Layout.Padding.VerticalThickness));
-		}
-
-		public override Size ArrangeChildren(Rect bounds)
-		{
-			foreach (var view in Layout.Where(v => v.Visibility != Visibility.Collapsed))
-				view.Arrange(bounds);
-			return bounds.Size;
-		}
 	}
 }
 
 namespace Microsoft.Maui.Controls
 {
 	[ContentProperty(nameof(Children))]
-	public abstract class Layout : View, IList<IView>
+	public abstract class Layout : View, IEnumerable<IView>
 	{
 		public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Layout), Thickness.Zero);
-
-		ILayoutManager _layoutManager;
 
 		protected Layout()
 		{
@@ -148,26 +100,13 @@ namespace Microsoft.Maui.Controls
 		public IList<IView> Children { get; }
 		public override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(Children.OfType<Element>());
 
-		protected abstract ILayoutManager CreateLayoutManager();
-		ILayoutManager LayoutManager => _layoutManager ??= CreateLayoutManager();
-
-		protected override Size MeasureOverride(double widthConstraint, double heightConstraint) => LayoutManager.Measure(widthConstraint, heightConstraint);
-		protected override void ArrangeOverride(Rect bounds) => LayoutManager.ArrangeChildren(new Rect(0, 0, bounds.Width, bounds.Height));
+		protected virtual ILayoutManager CreateLayoutManager() => null;
 
 		internal void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e) => BindableLayout.Refill(this);
 
-		public IView this[int index] { get => Children[index]; set => Children[index] = value; }
-		public int Count => Children.Count;
-		public bool IsReadOnly => false;
 		public void Add(IView item) => Children.Add(item);
 		public void Clear() => Children.Clear();
-		public bool Contains(IView item) => Children.Contains(item);
-		public void CopyTo(IView[] array, int arrayIndex) => Children.CopyTo(array, arrayIndex);
 		public IEnumerator<IView> GetEnumerator() => Children.GetEnumerator();
-		public int IndexOf(IView item) => Children.IndexOf(item);
-		public void Insert(int index, IView item) => Children.Insert(index, item);
-		public bool Remove(IView item) => Children.Remove(item);
-		public void RemoveAt(int index) => Children.RemoveAt(index);
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
@@ -179,40 +118,22 @@ namespace Microsoft.Maui.Controls
 
 	public class StackLayout : StackBase
 	{
-		protected override ILayoutManager CreateLayoutManager() => new StackLayoutManager(this);
 	}
 
 	public class VerticalStackLayout : StackBase
 	{
-		protected override ILayoutManager CreateLayoutManager() => new StackLayoutManager(this);
 	}
 
 	public class HorizontalStackLayout : StackBase
 	{
-		protected override ILayoutManager CreateLayoutManager() => new OverlayLayoutManager(this);
 	}
 
-	public enum GridUnitType { Absolute, Star, Auto }
-
-	public readonly struct GridLength(double value, GridUnitType type = GridUnitType.Absolute)
+	public readonly struct GridLength
 	{
-		public static readonly GridLength Auto = new(1, GridUnitType.Auto);
-		public static readonly GridLength Star = new(1, GridUnitType.Star);
+		public static readonly GridLength Auto = new();
+		public static readonly GridLength Star = new();
 
-		public double Value { get; } = value;
-		public GridUnitType GridUnitType { get; } = type;
-
-		public static implicit operator GridLength(double absoluteValue) => new(absoluteValue);
-
-		internal static GridLength Parse(string value)
-		{
-			value = value.Trim();
-			if (value.Equals("Auto", StringComparison.OrdinalIgnoreCase))
-				return Auto;
-			if (value.EndsWith('*'))
-				return new GridLength(value.Length == 1 ? 1 : double.Parse(value[..^1], System.Globalization.CultureInfo.InvariantCulture), GridUnitType.Star);
-			return new GridLength(double.Parse(value, System.Globalization.CultureInfo.InvariantCulture));
-		}
+		internal static GridLength Parse(string value) => value.Trim().Equals("Auto", StringComparison.OrdinalIgnoreCase) ? Auto : Star;
 	}
 
 	public class RowDefinition : BindableObject
@@ -227,12 +148,6 @@ namespace Microsoft.Maui.Controls
 
 	public class RowDefinitionCollection : List<RowDefinition>
 	{
-		internal static RowDefinitionCollection Parse(string value)
-		{
-			var rows = new RowDefinitionCollection();
-			rows.AddRange(value.Split(',').Select(v => new RowDefinition { Height = GridLength.Parse(v) }));
-			return rows;
-		}
 	}
 
 	public class ColumnDefinitionCollection : List<ColumnDefinition>
@@ -260,30 +175,18 @@ namespace Microsoft.Maui.Controls
 		public RowDefinitionCollection RowDefinitions { get => (RowDefinitionCollection)GetValue(RowDefinitionsProperty); set => SetValue(RowDefinitionsProperty, value); }
 		public ColumnDefinitionCollection ColumnDefinitions { get => (ColumnDefinitionCollection)GetValue(ColumnDefinitionsProperty); set => SetValue(ColumnDefinitionsProperty, value); }
 
-		public static int GetRow(BindableObject b) => (int)b.GetValue(RowProperty);
-		public static void SetRow(BindableObject b, int value) => b.SetValue(RowProperty, value);
-		public static int GetColumn(BindableObject b) => (int)b.GetValue(ColumnProperty);
 		public static void SetColumn(BindableObject b, int value) => b.SetValue(ColumnProperty, value);
-		public static int GetRowSpan(BindableObject b) => (int)b.GetValue(RowSpanProperty);
-		public static void SetRowSpan(BindableObject b, int value) => b.SetValue(RowSpanProperty, value);
-
-		protected override ILayoutManager CreateLayoutManager() => new OverlayLayoutManager(this);
 	}
 
-	public struct LayoutOptions(LayoutAlignment alignment, bool expands)
+	public struct LayoutOptions
 	{
-		public static readonly LayoutOptions Start = new(LayoutAlignment.Start, false);
-		public static readonly LayoutOptions Center = new(LayoutAlignment.Center, false);
-		public static readonly LayoutOptions End = new(LayoutAlignment.End, false);
-		public static readonly LayoutOptions Fill = new(LayoutAlignment.Fill, false);
-		public static readonly LayoutOptions StartAndExpand = new(LayoutAlignment.Start, true);
-		public static readonly LayoutOptions CenterAndExpand = new(LayoutAlignment.Center, true);
-		public static readonly LayoutOptions EndAndExpand = new(LayoutAlignment.End, true);
-		public static readonly LayoutOptions FillAndExpand = new(LayoutAlignment.Fill, true);
-
-		public LayoutAlignment Alignment { get; } = alignment;
-		public bool Expands { get; } = expands;
+		public static readonly LayoutOptions Start = new();
+		public static readonly LayoutOptions Center = new();
+		public static readonly LayoutOptions End = new();
+		public static readonly LayoutOptions Fill = new();
+		public static readonly LayoutOptions StartAndExpand = new();
+		public static readonly LayoutOptions CenterAndExpand = new();
+		public static readonly LayoutOptions EndAndExpand = new();
+		public static readonly LayoutOptions FillAndExpand = new();
 	}
-
-	public enum LayoutAlignment { Start, Center, End, Fill }
 }
