@@ -49,7 +49,7 @@ public class DebateApiServer : IDisposable
 
 	private sealed record Idea(string Language, string Question);
 
-	// Instead of the console lifetime, which would take Ctrl+C and kill for itself and stop only the server.
+	// Instead of the console lifetime, which would catch Ctrl+C and kill and keep the program running.
 	private sealed class NoLifetime : IHostLifetime
 	{
 		public Task WaitForStartAsync(CancellationToken cancellationToken) => Task.CompletedTask;

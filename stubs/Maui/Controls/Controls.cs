@@ -213,7 +213,7 @@ public static class BindableLayout
 	public static IEnumerable GetItemsSource(BindableObject b) => (IEnumerable)b.GetValue(ItemsSourceProperty);
 	public static DataTemplate GetItemTemplate(BindableObject b) => (DataTemplate)b.GetValue(ItemTemplateProperty);
 
-	internal static void Refill(Layout layout)
+	static void Refill(Layout layout)
 	{
 		layout.Clear();
 		foreach (var item in GetItemsSource(layout)?.Cast<object>() ?? [])

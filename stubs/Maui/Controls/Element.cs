@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.Maui.Controls' element tree: parents, BindingContext inherited down the tree,
-// resources, styles, behaviours and the measure / arrange calls that run a layout's manager.
+// resources, styles, behaviours and the measure / arrange calls that a layout manager makes on its children.
 using System.Collections.ObjectModel;
 using Microsoft.Maui.Graphics;
 

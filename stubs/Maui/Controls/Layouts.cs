@@ -1,7 +1,6 @@
 // Stand-in for Microsoft.Maui's layouts and layout managers: a layout holds its children; there is no layout
 // pass, so no layout manager runs.
 using System.Collections;
-using System.Collections.Specialized;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
 
@@ -101,8 +100,6 @@ namespace Microsoft.Maui.Controls
 		public override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(Children.OfType<Element>());
 
 		protected virtual ILayoutManager CreateLayoutManager() => null;
-
-		internal void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e) => BindableLayout.Refill(this);
 
 		public void Add(IView item) => Children.Add(item);
 		public void Clear() => Children.Clear();
