@@ -10,7 +10,6 @@ public class Throwable : System.Exception
 
 	public static Throwable FromException(System.Exception e)
 	{
-		ArgumentNullException.ThrowIfNull(e);
 		return e as Throwable ?? new Throwable(e.Message, e);
 	}
 }

@@ -23,11 +23,11 @@ public interface IInAppBilling
 
 	Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds);
 
-	Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType, string obfuscatedAccountId = null, string obfuscatedProfileId = null, string subOfferToken = null);
+	Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType);
 }
 
-/// <summary>The store stand-in. The app sees copies of what it holds; only a test changes Products, Purchases,
-/// NextPurchase and FinalizeSucceeds.</summary>
+/// <summary>The store stand-in. The app sees copies of the purchases it holds; only a test changes Products,
+/// Purchases and NextPurchase.</summary>
 public class InAppBillingImplementation : IInAppBilling
 {
 	private readonly object _lock = new();
@@ -38,12 +38,8 @@ public class InAppBillingImplementation : IInAppBilling
 	/// <summary>The purchases the store holds (GetPurchasesAsync); none by default.</summary>
 	public List<InAppBillingPurchase> Purchases { get; } = new();
 
-	/// <summary>What the next PurchaseAsync of a product the store sells gives (then added to Purchases);
-	/// null: the buyer cancels.</summary>
+	/// <summary>What the next PurchaseAsync gives (then added to Purchases).</summary>
 	public InAppBillingPurchase NextPurchase { get; set; }
-
-	/// <summary>Whether FinalizePurchaseAsync acknowledges the purchases it finds.</summary>
-	public bool FinalizeSucceeds { get; set; } = true;
 
 	public void Reset()
 	{
@@ -52,7 +48,6 @@ public class InAppBillingImplementation : IInAppBilling
 			Products.Clear();
 			Purchases.Clear();
 			NextPurchase = null;
-			FinalizeSucceeds = true;
 		}
 	}
 
@@ -74,7 +69,7 @@ public class InAppBillingImplementation : IInAppBilling
 			foreach (var id in transactionIdentifier)
 			{
 				var purchase = Purchases.FirstOrDefault(p => p.TransactionIdentifier == id);
-				var success = purchase != null && FinalizeSucceeds;
+				var success = purchase != null;
 				if (success)
 					purchase.IsAcknowledged = true;
 				results.Add((id, success));
@@ -86,20 +81,14 @@ public class InAppBillingImplementation : IInAppBilling
 	public Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds)
 	{
 		lock (_lock)
-			return Task.FromResult<IEnumerable<InAppBillingProduct>>(Products.Where(p => productIds.Contains(p.ProductId)).Select(p => p.Copy()).ToList());
+			return Task.FromResult<IEnumerable<InAppBillingProduct>>(Products.Where(p => productIds.Contains(p.ProductId)).ToList());
 	}
 
-	public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType, string obfuscatedAccountId = null, string obfuscatedProfileId = null, string subOfferToken = null)
+	public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType)
 	{
 		lock (_lock)
 		{
-			if (!Products.Any(p => p.ProductId == productId))
-				return Task.FromException<InAppBillingPurchase>(new InAppBillingPurchaseException(PurchaseError.ItemUnavailable, "Product not found"));
-
 			var purchase = NextPurchase;
-			if (purchase == null)
-				return Task.FromException<InAppBillingPurchase>(new InAppBillingPurchaseException(PurchaseError.UserCancelled, "User cancelled"));
-
 			NextPurchase = null;
 			Purchases.Add(purchase);
 			return Task.FromResult(purchase.Copy());
@@ -110,38 +99,15 @@ public class InAppBillingImplementation : IInAppBilling
 public enum ItemType
 {
 	InAppPurchase,
-	Subscription,
 }
 
 public enum PurchaseState
 {
 	Purchased,
 	Canceled,
-	Refunded,
-	Purchasing,
 	Failed,
 	Restored,
-	Deferred,
-	FreeTrial,
 	PaymentPending,
-	Unknown,
-}
-
-public enum PurchaseError
-{
-	ItemUnavailable,
-	UserCancelled,
-}
-
-public class InAppBillingPurchaseException : Exception
-{
-	public InAppBillingPurchaseException(PurchaseError error, string message)
-		: base(message)
-	{
-		PurchaseError = error;
-	}
-
-	public PurchaseError PurchaseError { get; }
 }
 
 public class InAppBillingPurchase
@@ -163,11 +129,5 @@ public class InAppBillingProduct
 {
 	public string ProductId { get; set; }
 
-	public string Name { get; set; }
-
-	public string Description { get; set; }
-
 	public string LocalizedPrice { get; set; }
-
-	internal InAppBillingProduct Copy() => (InAppBillingProduct)MemberwiseClone();
 }

@@ -9,8 +9,6 @@ public static class DeviceInfo
 	public static string VersionString => global::Android.OS.Build.VERSION.Release;
 
 	public static string Model => global::Android.OS.Build.Model;
-
-	public static string Manufacturer => global::Android.OS.Build.Manufacturer;
 }
 
 public readonly struct DevicePlatform
@@ -21,5 +19,5 @@ public readonly struct DevicePlatform
 
 	public static DevicePlatform Android { get; } = new("Android");
 
-	public override string ToString() => _name ?? "";
+	public override string ToString() => _name;
 }

@@ -5,7 +5,6 @@ public static class Email
 {
 	public static Task ComposeAsync(EmailMessage message)
 	{
-		ArgumentNullException.ThrowIfNull(message);
 		Stubs.Phone.Hand("mail", message);
 		return Task.CompletedTask;
 	}
@@ -18,8 +17,4 @@ public class EmailMessage
 	public string Body { get; set; }
 
 	public List<string> To { get; set; } = new();
-
-	public List<string> Cc { get; set; } = new();
-
-	public List<string> Bcc { get; set; } = new();
 }

@@ -8,10 +8,7 @@ public static class FileSystem
 
 	public static Task<Stream> OpenAppPackageFileAsync(string filename)
 	{
-		ArgumentNullException.ThrowIfNull(filename);
 		var path = Path.Combine(AppContext.BaseDirectory, filename);
-		if (!File.Exists(path))
-			throw new FileNotFoundException($"The app package has no file {filename}.", filename);
 		return Task.FromResult<Stream>(File.OpenRead(path));
 	}
 }

@@ -32,7 +32,7 @@ public static class Preferences
 		lock (_lock)
 		{
 			var values = Load();
-			return values.TryGetPropertyValue(key, out var value) && value != null ? value.GetValue<T>() : defaultValue;
+			return values.TryGetPropertyValue(key, out var value) ? value.GetValue<T>() : defaultValue;
 		}
 	}
 

@@ -1,9 +1,7 @@
-// Stand-in for Microsoft.Maui.ApplicationModel.VersionTracking: the current version and build, as AppInfo gives them.
+// Stand-in for Microsoft.Maui.ApplicationModel.VersionTracking: the current build, as AppInfo gives it.
 namespace Microsoft.Maui.ApplicationModel;
 
 public static class VersionTracking
 {
-	public static string CurrentVersion => AppInfo.VersionString;
-
 	public static string CurrentBuild => AppInfo.BuildString;
 }

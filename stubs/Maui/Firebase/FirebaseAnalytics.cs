@@ -1,4 +1,4 @@
-// Stand-in for Firebase.Analytics.FirebaseAnalytics: keeps the events it is given (Events).
+// Stand-in for Firebase.Analytics.FirebaseAnalytics: takes the events it is given and keeps none.
 using Android.Content;
 using Android.OS;
 
@@ -14,12 +14,7 @@ public class FirebaseAnalytics
 
 	public static FirebaseAnalytics GetInstance(Context context) => _instance;
 
-	/// <summary>The events logged, in order.</summary>
-	public List<(string Name, Bundle Parameters)> Events { get; } = new();
-
 	public void LogEvent(string name, Bundle parameters)
 	{
-		lock (Events)
-			Events.Add((name, parameters));
 	}
 }

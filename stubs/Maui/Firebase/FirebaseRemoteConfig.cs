@@ -38,18 +38,11 @@ public class FirebaseRemoteConfig
 
 	public Task SetDefaultsAsync(int resourceId)
 	{
-		try
-		{
-			var document = XDocument.Load(Android.Content.Res.Resources.PathOf(resourceId));
-			var defaults = document.Root.Elements("entry").ToDictionary(e => (string)e.Element("key"), e => (string)e.Element("value") ?? "");
-			lock (_lock)
-				_defaults = defaults;
-			return Task.CompletedTask;
-		}
-		catch (Exception e)
-		{
-			return Task.FromException(e);
-		}
+		var document = XDocument.Load(Android.Content.Res.Resources.PathOf(resourceId));
+		var defaults = document.Root.Elements("entry").ToDictionary(e => (string)e.Element("key"), e => (string)e.Element("value"));
+		lock (_lock)
+			_defaults = defaults;
+		return Task.CompletedTask;
 	}
 
 	public Task FetchAsync()
@@ -97,31 +90,19 @@ public class FirebaseRemoteConfig
 		}
 	}
 
-	// A key with no value reads as Firebase's static defaults: "", false, 0.
-	private FirebaseRemoteConfigValue Value(string key) =>
-		All.TryGetValue(key, out var value) ? value : new FirebaseRemoteConfigValue("");
+	private FirebaseRemoteConfigValue Value(string key) => All[key];
 }
 
 public class FirebaseRemoteConfigValue
 {
 	private static readonly string[] _true = { "1", "true", "t", "yes", "y", "on" };
-	private static readonly string[] _false = { "0", "false", "f", "no", "n", "off", "" };
 	private readonly string _value;
 
 	internal FirebaseRemoteConfigValue(string value) => _value = value ?? "";
 
 	public string AsString() => _value;
 
-	public bool AsBoolean()
-	{
-		if (_true.Contains(_value, StringComparer.OrdinalIgnoreCase))
-			return true;
-		if (_false.Contains(_value, StringComparer.OrdinalIgnoreCase))
-			return false;
-		throw new FormatException($"[Value: {_value}] cannot be converted to a boolean.");
-	}
+	public bool AsBoolean() => _true.Contains(_value, StringComparer.OrdinalIgnoreCase);
 
-	public long AsLong() => _value.Length == 0 ? 0 : long.Parse(_value, CultureInfo.InvariantCulture);
-
-	public override string ToString() => _value;
+	public long AsLong() => long.Parse(_value, CultureInfo.InvariantCulture);
 }

@@ -7,15 +7,11 @@ using SkiaSharp;
 
 namespace SkiaSharp.Views.Maui
 {
-	public enum SKTouchAction { Entered, Pressed, Moved, Released, Cancelled, Exited, WheelChanged }
+	public enum SKTouchAction { Pressed }
 
-	public class SKTouchEventArgs(long id, SKTouchAction type, SKPoint location, bool inContact) : EventArgs
+	public class SKTouchEventArgs(SKTouchAction type) : EventArgs
 	{
-		public long Id { get; } = id;
 		public SKTouchAction ActionType { get; } = type;
-		public SKPoint Location { get; } = location;
-		public bool InContact { get; } = inContact;
-		public bool Handled { get; set; }
 	}
 
 	public class SKPaintSurfaceEventArgs(SKSurface surface, SKImageInfo info) : EventArgs
@@ -39,9 +35,6 @@ namespace SkiaSharp.Views.Maui.Controls
 
 		public bool EnableTouchEvents { get => (bool)GetValue(EnableTouchEventsProperty); set => SetValue(EnableTouchEventsProperty, value); }
 
-		public event EventHandler<SKPaintSurfaceEventArgs> PaintSurface;
-		public event EventHandler<SKTouchEventArgs> Touch;
-
 		/// <summary>The pixels of the last paint.</summary>
 		public SKBitmap Snapshot { get; private set; }
 
@@ -58,18 +51,14 @@ namespace SkiaSharp.Views.Maui.Controls
 			Snapshot = SKBitmap.FromImage(image);
 		}
 
-		protected virtual void OnPaintSurface(SKPaintSurfaceEventArgs e) => PaintSurface?.Invoke(this, e);
+		protected virtual void OnPaintSurface(SKPaintSurfaceEventArgs e) { }
 
-		protected virtual void OnTouch(SKTouchEventArgs e) => Touch?.Invoke(this, e);
+		protected virtual void OnTouch(SKTouchEventArgs e) { }
 
-		/// <summary>The host's tap: a press where the finger lands.</summary>
+		/// <summary>The host's tap: a press.</summary>
 		internal void SendTap()
 		{
-			if (!EnableTouchEvents)
-				return;
-			var location = new SKPoint((float)Math.Max(0, Width / 2), (float)Math.Max(0, Height / 2));
-			OnTouch(new SKTouchEventArgs(0, SKTouchAction.Pressed, location, true));
-			OnTouch(new SKTouchEventArgs(0, SKTouchAction.Released, location, false));
+			OnTouch(new SKTouchEventArgs(SKTouchAction.Pressed));
 		}
 	}
 }

@@ -1,12 +1,11 @@
 // Stand-in for MAUI's XAML compilation: InitializeComponent loads the class's own .xaml, embedded in its
 // assembly, at run time: elements by xmlns, attributes and property elements, content properties,
-// {Binding}, {StaticResource}, {x:Static}, x:Key and DataTemplate. A missing type, property, resource key
-// or static member is an error, as in MAUI.
+// {Binding}, {StaticResource}, {x:Static}, x:Key and DataTemplate. A missing type, property or resource key
+// is an error, as in MAUI.
 using System.Collections;
 using System.Globalization;
 using System.Reflection;
 using System.Xml.Linq;
-using Microsoft.Maui.Graphics;
 
 namespace Microsoft.Maui.Controls.Xaml;
 
@@ -14,35 +13,28 @@ public class XamlParseException(string message) : Exception(message);
 
 public static class Extensions
 {
-	static readonly Dictionary<Type, string> _sources = new();
-
 	public static TXaml LoadFromXaml<TXaml>(this TXaml view, Type callingType)
 	{
 		var root = XDocument.Parse(FindXaml(callingType)).Root;
-		new XamlReader(view).Apply(view, root);
+		new XamlReader().Apply(view, root);
 		return view;
 	}
 
 	static string FindXaml(Type type)
 	{
-		lock (_sources)
+		var assembly = type.Assembly;
+		foreach (var name in assembly.GetManifestResourceNames().Where(n => n.EndsWith(".xaml", StringComparison.OrdinalIgnoreCase)))
 		{
-			if (_sources.TryGetValue(type, out var source))
-				return source;
-			var assembly = type.Assembly;
-			foreach (var name in assembly.GetManifestResourceNames().Where(n => n.EndsWith(".xaml", StringComparison.OrdinalIgnoreCase)))
-			{
-				using var reader = new StreamReader(assembly.GetManifestResourceStream(name));
-				var text = reader.ReadToEnd();
-				if ((string)XDocument.Parse(text).Root.Attribute(XamlReader.X + "Class") == type.FullName)
-					return _sources[type] = text;
-			}
-			throw new XamlParseException($"No embedded .xaml has x:Class=\"{type.FullName}\"");
+			using var reader = new StreamReader(assembly.GetManifestResourceStream(name));
+			var text = reader.ReadToEnd();
+			if ((string)XDocument.Parse(text).Root.Attribute(XamlReader.X + "Class") == type.FullName)
+				return text;
 		}
+		throw new XamlParseException($"No embedded .xaml has x:Class=\"{type.FullName}\"");
 	}
 }
 
-class XamlReader(object root)
+class XamlReader
 {
 	internal static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2009/xaml";
 	const string MauiUri = "http://schemas.microsoft.com/dotnet/2021/maui";
@@ -50,8 +42,8 @@ class XamlReader(object root)
 
 	static readonly Dictionary<string, string[]> _uris = new()
 	{
-		[MauiUri] = new[] { "Microsoft.Maui.Controls", "Microsoft.Maui.Graphics", "Microsoft.Maui" },
-		[ToolkitUri] = new[] { "CommunityToolkit.Maui.Behaviors", "CommunityToolkit.Maui.Views", "CommunityToolkit.Maui" },
+		[MauiUri] = new[] { "Microsoft.Maui.Controls", "Microsoft.Maui.Graphics" },
+		[ToolkitUri] = new[] { "CommunityToolkit.Maui.Behaviors", "CommunityToolkit.Maui.Views" },
 	};
 
 	readonly List<ResourceDictionary> _scope = new();
@@ -69,8 +61,6 @@ class XamlReader(object root)
 		}
 		if (content.Count > 0)
 			SetContent(target, content);
-		else if (!element.HasElements && !string.IsNullOrWhiteSpace(element.Value) && ContentProperty(target.GetType()) is string name)
-			SetMember(target, FindMember(target.GetType(), name), element.Value.Trim());
 	}
 
 	object Build(XElement element, Type styleTarget = null)
@@ -79,8 +69,7 @@ class XamlReader(object root)
 		if (type == typeof(DataTemplate))
 		{
 			var child = element.Elements().FirstOrDefault();
-			var reader = new XamlReader(root);
-			reader._scope.AddRange(_scope);
+			var reader = new XamlReader();
 			return new DataTemplate(() => child == null ? null : reader.Build(child));
 		}
 		if (type == typeof(Style))
@@ -157,13 +146,8 @@ class XamlReader(object root)
 		var member = owner.IsInstanceOfType(target) ? FindMember(target.GetType(), propertyName) : Attached(owner, propertyName);
 		var children = element.Elements().ToList();
 		var current = member.Get(target);
-		if (current is ResourceDictionary dictionary && !(children.Count == 1 && ResolveType(children[0].Name) == typeof(ResourceDictionary)))
-		{
-			AddResources(dictionary, children);
-			return;
-		}
 		var values = children.Select(c => Build(c)).ToList();
-		if (values.Count == 1 && (values[0] == null || member.Type.IsInstanceOfType(values[0])))
+		if (values.Count == 1 && member.Type.IsInstanceOfType(values[0]))
 			SetMember(target, member, values[0]);
 		else if (current is IList list)
 			values.ForEach(v => list.Add(v));
@@ -206,7 +190,7 @@ class XamlReader(object root)
 		{
 			case "StaticResource":
 				var key = args[""];
-				foreach (var dictionary in _scope.Append((root as VisualElement)?.Resources).Append((root as Application)?.Resources).Append(Application.Current?.Resources))
+				foreach (var dictionary in _scope.Append(Application.Current?.Resources))
 					if (dictionary != null && dictionary.TryGetValue(key, out var resource))
 						return resource;
 				throw new XamlParseException($"StaticResource not found for key {key}");
@@ -216,10 +200,7 @@ class XamlReader(object root)
 				var memberName = member[(member.LastIndexOf('.') + 1)..];
 				const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 				var property = type2.GetProperty(memberName, flags);
-				if (property != null)
-					return property.GetValue(null);
-				var field = type2.GetField(memberName, flags);
-				return field != null ? field.GetValue(null) : throw new XamlParseException($"x:Static: no static member {member}");
+				return property.GetValue(null);
 			default:
 				throw new XamlParseException($"Unknown markup extension {extension}");
 		}
@@ -227,27 +208,20 @@ class XamlReader(object root)
 
 	static Binding MakeBinding(Dictionary<string, string> args)
 	{
-		var binding = new Binding(args.GetValueOrDefault("") ?? args.GetValueOrDefault("Path"));
-		if (args.TryGetValue("Mode", out var mode))
-			binding.Mode = Enum.Parse<BindingMode>(mode);
-		return binding;
+		return new Binding(args.GetValueOrDefault(""));
 	}
 
 	static bool IsExtension(string text, out string name, out Dictionary<string, string> args)
 	{
 		name = null;
 		args = new Dictionary<string, string>();
-		if (text == null || !text.StartsWith('{') || text.StartsWith("{}") || !text.EndsWith('}'))
+		if (text == null || !text.StartsWith('{') || !text.EndsWith('}'))
 			return false;
 		var body = text[1..^1].Trim();
 		var space = body.IndexOf(' ');
 		name = space < 0 ? body : body[..space];
 		if (space >= 0)
-			foreach (var part in body[(space + 1)..].Split(',').Select(p => p.Trim()).Where(p => p.Length > 0))
-			{
-				var eq = part.IndexOf('=');
-				args[eq < 0 ? "" : part[..eq].Trim()] = eq < 0 ? part : part[(eq + 1)..].Trim();
-			}
+			args[""] = body[(space + 1)..].Trim();
 		return true;
 	}
 
@@ -306,16 +280,11 @@ static class ValueConverter
 	{
 		if (value == null || type.IsInstanceOfType(value))
 			return value;
-		type = Nullable.GetUnderlyingType(type) ?? type;
 		if (value is string text)
 		{
-			if (type.IsEnum)
-				return Enum.Parse(type, text, true);
 			if (type == typeof(TimeSpan))
 				return TimeSpan.Parse(text, CultureInfo.InvariantCulture);
-			if (type == typeof(Color))
-				return typeof(Colors).GetField(text, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase)?.GetValue(null) ?? Color.Parse(text);
-			if (type.IsPrimitive || type == typeof(decimal))
+			if (type.IsPrimitive)
 				return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 			if (type.GetMethod("Parse", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, new[] { typeof(string) }) is MethodInfo parse && type.IsAssignableFrom(parse.ReturnType))
 				return parse.Invoke(null, new object[] { text });
@@ -327,8 +296,6 @@ static class ValueConverter
 				return method.Invoke(null, new[] { value });
 		if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(type))
 			return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
-		if (type == typeof(string))
-			return value.ToString();
 		throw new XamlParseException($"Cannot convert \"{value}\" into {type}");
 	}
 }
