@@ -77,15 +77,12 @@ public class Setter
 }
 
 [ContentProperty(nameof(Setters))]
-public class Style(Type targetType)
+public class Style
 {
-	public Type TargetType { get; } = targetType;
-	public Style BasedOn { get; set; }
 	public IList<Setter> Setters { get; } = new List<Setter>();
 
 	internal void Apply(BindableObject target)
 	{
-		BasedOn?.Apply(target);
 		foreach (var setter in Setters)
 			if (!target.IsSet(setter.Property))
 				target.SetValue(setter.Property, setter.Value);
@@ -127,7 +124,6 @@ public class VisualElement : Element, IView, IAnimatable
 	public FlowDirection FlowDirection { get => (FlowDirection)GetValue(FlowDirectionProperty); set => SetValue(FlowDirectionProperty, value); }
 	public int ZIndex { get => (int)GetValue(ZIndexProperty); set => SetValue(ZIndexProperty, value); }
 	public IList<Behavior> Behaviors { get; } = new List<Behavior>();
-	public ResourceDictionary Resources { get; set; } = new();
 
 	public Rect Bounds { get; private set; } = new(0, 0, -1, -1);
 	public double Width => Bounds.Width;

@@ -1,7 +1,7 @@
 // Stand-in for MAUI's XAML compilation: InitializeComponent loads the class's own .xaml, embedded in its
 // assembly, at run time: elements by xmlns, attributes and property elements, content properties,
-// {Binding}, {StaticResource}, {x:Static}, x:Key and DataTemplate. A missing type, property or resource key
-// is an error, as in MAUI.
+// {Binding}, {StaticResource}, {x:Static}, x:Key and DataTemplate. A missing type, property, resource key
+// or static member is an error, as in MAUI.
 using System.Collections;
 using System.Globalization;
 using System.Reflection;
@@ -75,7 +75,7 @@ class XamlReader
 		if (type == typeof(Style))
 		{
 			var targetType = ResolveTypeName((string)element.Attribute("TargetType"), element);
-			var style = new Style(targetType);
+			var style = new Style();
 			foreach (var setter in element.Elements())
 				style.Setters.Add((Setter)Build(setter, targetType));
 			return style;
@@ -199,7 +199,7 @@ class XamlReader
 				var type2 = ResolveTypeName(member[..member.LastIndexOf('.')], context);
 				var memberName = member[(member.LastIndexOf('.') + 1)..];
 				const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-				var property = type2.GetProperty(memberName, flags);
+				var property = type2.GetProperty(memberName, flags) ?? throw new XamlParseException($"x:Static: no static member {member}");
 				return property.GetValue(null);
 			default:
 				throw new XamlParseException($"Unknown markup extension {extension}");
@@ -291,7 +291,7 @@ static class ValueConverter
 			if (type.GetField(text, BindingFlags.Public | BindingFlags.Static) is FieldInfo field && field.FieldType == type)
 				return field.GetValue(null);
 		}
-		foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.Static).Concat(value.GetType().GetMethods(BindingFlags.Public | BindingFlags.Static)))
+		foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.Static))
 			if (method.Name == "op_Implicit" && type.IsAssignableFrom(method.ReturnType) && method.GetParameters()[0].ParameterType.IsInstanceOfType(value))
 				return method.Invoke(null, new[] { value });
 		if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(type))
