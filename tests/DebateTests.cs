@@ -110,13 +110,26 @@ public class DebateTests : AppTest
 	}
 
 	[Fact]
-	public void CountDownRunsItsFinishedCommandAtZero()
+	public void CountDownRunsItsFinishedCommandOnceAtZeroOrOnAnEarlyTapThenStops()
 	{
 		Start();
-		var finished = 0;
-		var button = Host.Run(() => new RoundCountDownButton { FinishedText = "Stop", CountDownFinishedCommand = new Command(() => finished++) });
-		Host.Run(() => button.TimeRemaining = TimeSpan.FromSeconds(1));
+		int finished = 0, pulses = 0;
+		RoundCountDownButton Count(int seconds) => Host.Run(() =>
+		{
+			var button = new RoundCountDownButton { FinishedText = "Stop", PulseWhenTimeRemainingLessThan = TimeSpan.FromMinutes(1), CountDownFinishedCommand = new Command(() => finished++) };
+			button.PropertyChanged += (_, e) => Interlocked.Add(ref pulses, e.PropertyName == nameof(button.Scale) ? 1 : 0);
+			button.TimeRemaining = TimeSpan.FromSeconds(seconds);
+			return button;
+		});
+		var button = Count(1);
 		Thread.Sleep(1500);
 		Assert.Equal((1, "Stop"), Host.Run(() => (finished, button.Text)));
+		var pulsed = pulses;
+		Thread.Sleep(1200);
+		Assert.Equal(pulsed, pulses);
+
+		Host.Tap(new ScreenLine(0, "", Count(60)));
+		Thread.Sleep(1200);
+		Assert.Equal((2, pulsed), (Host.Run(() => finished), pulses));
 	}
 }

@@ -93,19 +93,21 @@ public class ServicesTests : AppTest
 	[Fact]
 	public async Task RemoteConfigAnswersFetchedValuesOverTheDefaultsAndAllowsABuildAtOrAboveMinVersion()
 	{
-		StartOnMain();
-		Assert.Equal("1.0.1", await Service<IRemoteConfigService>().GetValueAsync("MinVersion", "none"));
-		Assert.Equal("none", await Service<IRemoteConfigService>().GetValueAsync("Missing", "none"));
-
 		Firebase.RemoteConfig.FirebaseRemoteConfig.Instance.ServerValues["MinVersion"] = "1.0.0";
 		Firebase.RemoteConfig.FirebaseRemoteConfig.Instance.ServerValues["Rounds"] = "7";
-		StartOnMain();
+		Start();
 		Assert.Equal("1.0.0", await Service<IRemoteConfigService>().GetValueAsync("MinVersion", "none"));
 		Assert.Equal(7L, await Service<IRemoteConfigService>().GetValueAsync("Rounds", 0L));
+		Host.WaitFor("Classroom");
 		Thread.Sleep(300);
 		Assert.False(Host.Shows("Outdated version") || Host.HasQuit);
 		lock (Phone.Handed)
 			Assert.Empty(Phone.Handed);
+
+		Firebase.RemoteConfig.FirebaseRemoteConfig.Instance.Reset();
+		StartOnMain();
+		Assert.Equal("1.0.1", await Service<IRemoteConfigService>().GetValueAsync("MinVersion", "none"));
+		Assert.Equal("none", await Service<IRemoteConfigService>().GetValueAsync("Missing", "none"));
 	}
 
 	[Fact]

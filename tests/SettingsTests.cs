@@ -23,6 +23,12 @@ public class SettingsTests : AppTest
 		var settings = Host.Run(() => Service.Ioc.GetService<Services.Interfaces.ISettingsService>());
 		Assert.False(settings.DebateTimerEnabled);
 		Assert.Equal(7, settings.DebateTimerMinutes);
+
+		settings.Reset();
+		Assert.Equal((true, 5), (settings.DebateTimerEnabled, settings.DebateTimerMinutes));
+		settings.DebateTimerMinutes = 7;
+		OpenSettings();
+		Assert.True(Host.Shows("[switch: on]") && Host.Shows("[stepper: - 7 +]"));
 	}
 
 	[Fact]

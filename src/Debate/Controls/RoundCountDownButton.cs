@@ -178,6 +178,7 @@ namespace Debate.Controls
 
         private static void SwitchToFinishedState(RoundCountDownButton control)
         {
+            control.Timer?.Dispose();
             control.Text = control.FinishedText;
 
 
@@ -197,7 +198,6 @@ namespace Debate.Controls
             if (TimeRemaining.TotalSeconds > 0)
             {
                 TimeRemaining = TimeSpan.Zero;
-                CountDownFinishedCommand?.Execute(CancellationToken.None);
                 SwitchToFinishedState(this);
             }
             else

@@ -61,8 +61,10 @@ public class InAppBillingImplementation : IInAppBilling
 			return Task.FromResult<IEnumerable<InAppBillingPurchase>>(Purchases.Select(p => p.Copy()).ToList());
 	}
 
-	public Task<IEnumerable<(string Id, bool Success)>> FinalizePurchaseAsync(params string[] transactionIdentifier)
+	/// <summary>Acknowledges the purchases; the store answers later, as a real one does.</summary>
+	public async Task<IEnumerable<(string Id, bool Success)>> FinalizePurchaseAsync(params string[] transactionIdentifier)
 	{
+		await Task.Yield();
 		lock (_lock)
 		{
 			var results = new List<(string Id, bool Success)>();
@@ -74,7 +76,7 @@ public class InAppBillingImplementation : IInAppBilling
 					purchase.IsAcknowledged = true;
 				results.Add((id, success));
 			}
-			return Task.FromResult<IEnumerable<(string Id, bool Success)>>(results);
+			return results;
 		}
 	}
 

@@ -45,8 +45,10 @@ public class FirebaseRemoteConfig
 		return Task.CompletedTask;
 	}
 
-	public Task FetchAsync()
+	/// <summary>A fetch is a round trip to the server: it ends a moment later.</summary>
+	public async Task FetchAsync()
 	{
+		await Task.Delay(100);
 		lock (_lock)
 		{
 			lock (ServerValues)
@@ -55,7 +57,6 @@ public class FirebaseRemoteConfig
 					_fetched = new Dictionary<string, string>(ServerValues);
 			}
 		}
-		return Task.CompletedTask;
 	}
 
 	/// <summary>Makes the fetched values current; true when there were fetched values to activate.</summary>

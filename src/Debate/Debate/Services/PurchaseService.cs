@@ -71,10 +71,9 @@ namespace Debate.Services
 
                 // Listing purchases refer to non-consumable and subscriptions WE find the ones we already own...
                 var purchases = await billing.GetPurchasesAsync(ItemType.InAppPurchase);
-                purchases?
+                await Task.WhenAll(purchases?
                     .Where(m => m.IsAcknowledged == false)
-                    .ToList()
-                    .ForEach(async m => m.IsAcknowledged = (await billing.FinalizePurchaseAsync(m.TransactionIdentifier)).First().Item2);
+                    .Select(async m => m.IsAcknowledged = (await billing.FinalizePurchaseAsync(m.TransactionIdentifier)).First().Item2) ?? []);
                 purchases?
                     .ToList()
                     .ForEach(m => Preferences.Set($"Diagnostics_{m.ProductId}", m.OriginalJson));
@@ -203,10 +202,9 @@ namespace Debate.Services
                 }
 
                 // Blockers to granting content in some instances, make sure to always acknowledge...
-                purchases?
+                await Task.WhenAll(purchases?
                     .Where(m => m.IsAcknowledged == false)
-                    .ToList()
-                    .ForEach(async m => m.IsAcknowledged = (await billing.FinalizePurchaseAsync(m.TransactionIdentifier)).First().Item2);
+                    .Select(async m => m.IsAcknowledged = (await billing.FinalizePurchaseAsync(m.TransactionIdentifier)).First().Item2) ?? []);
 
                 this.HasPremium = purchases?.Any(p => p.ProductId == PURCHASEITEM_PREMIUM && (p.State == PurchaseState.Purchased || p.State == PurchaseState.Restored) && ((p.IsAcknowledged) ?? true)) ?? false;
                 foreach (var purchase in purchases)

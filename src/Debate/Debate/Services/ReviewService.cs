@@ -28,7 +28,13 @@ namespace Debate.Services
                 if (!CrossStoreReview.IsSupported)
                     return "";
 
+#if IOS
+                return IOS_APPID;
+#elif WINDOWS
+                return WINDOWS_APPID;
+#else
                 return ANDROID_APPID;
+#endif
             }
         }
 

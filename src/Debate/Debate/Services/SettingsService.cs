@@ -9,6 +9,9 @@ namespace Debate.Services
             Preferences.Remove("DebateTimerMinutes");
             Preferences.Remove("DebateTimerEnabled");
             Preferences.Remove("FlipWhiteTeamText");
+            _debatetimerMinutes = 5;
+            _debateTimerEnabled = true;
+            _flipWhiteTeamText = false;
         }
 
         private int _debatetimerMinutes = Preferences.Get("DebateTimerMinutes", 5);

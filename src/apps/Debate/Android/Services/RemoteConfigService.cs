@@ -55,7 +55,7 @@ public class RemoteConfigService : IRemoteConfigService
 		{
 			_instance = FirebaseRemoteConfig.Instance;
 
-			_instance.SetDefaultsAsync(Resource.Xml.remoteconfig);
+			await _instance.SetDefaultsAsync(Resource.Xml.remoteconfig);
 
 			try
 			{
@@ -66,7 +66,7 @@ public class RemoteConfigService : IRemoteConfigService
 					await EnforceMinVerstionAsync();
 			}
 			catch { }
-		});
+		}).Unwrap();
 	}
 
 	async Task EnforceMinVerstionAsync()
