@@ -135,8 +135,8 @@ namespace Debate.Controls
 			base.OnPaintSurface(e);
 
             var canvas = e.Surface.Canvas;
-            var e1 =e.Info.Size;
-			var s = (float)(e1.Width/(double)Width);
+            var size = e.Info.Size;
+			var scale = (float)(size.Width / Width);
 			
 			canvas.Clear(BackgroundColor!.ToSKColor());
 
@@ -144,14 +144,14 @@ namespace Debate.Controls
 				new SKPaint
 				{
 					Color = TextColor.ToSKColor(),
-					TextSize = TextSize * s,
+					TextSize = TextSize * scale,
 					IsAntialias = true,
 					FakeBoldText = true,
 					TextAlign = SKTextAlign.Center
 				};
 
-			var y = (e1.Height / 2f) + (TextSize * s / 2f);
-			var x = (e1.Width / 2f);
+			var y = (size.Height / 2f) + (TextSize * scale / 2f);
+			var x = (size.Width / 2f);
 
 			if (TimeRemaining.TotalSeconds > 0)
 			{

@@ -31,9 +31,9 @@ namespace Debate.Services
                 };
                 using var csvQuestions = new CsvReader(readerQuestions, config);
                 // https://joshclose.github.io/CsvHelper/examples/configuration/mapping-by-attributes/
-                List<Question> m = await csvQuestions.GetRecordsAsync<Question>().ToListAsync();
-                m.RemoveAll(m => string.IsNullOrWhiteSpace(m.QuestionShort));
-                return m;
+                List<Question> questions = await csvQuestions.GetRecordsAsync<Question>().ToListAsync();
+                questions.RemoveAll(m => string.IsNullOrWhiteSpace(m.QuestionShort));
+                return questions;
             }
             catch (Exception ex)
             {

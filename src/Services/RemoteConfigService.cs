@@ -11,7 +11,7 @@ public class RemoteConfigService : IRemoteConfigService
 
 	public async Task<bool> GetValueAsync(string key, bool defaultValue)
 	{
-		await IntitialiseAsync();
+		await InitialiseAsync();
 
 		if (!_instance!.All.ContainsKey(key))
 			return defaultValue;
@@ -21,7 +21,7 @@ public class RemoteConfigService : IRemoteConfigService
 
 	public async Task<string> GetValueAsync(string key, string defaultValue)
 	{
-		await IntitialiseAsync();
+		await InitialiseAsync();
 
 		if (!_instance!.All.ContainsKey(key))
 			return defaultValue;
@@ -31,7 +31,7 @@ public class RemoteConfigService : IRemoteConfigService
 
 	public async Task<long> GetValueAsync(string key, long defaultValue)
 	{
-		await IntitialiseAsync();
+		await InitialiseAsync();
 
 		if (!_instance!.All.ContainsKey(key))
 			return defaultValue;
@@ -39,7 +39,7 @@ public class RemoteConfigService : IRemoteConfigService
 		return _instance.GetLong(key);
 	}
 
-	async Task IntitialiseAsync()
+	async Task InitialiseAsync()
 	{
 		Initialise(false);
 

@@ -9,24 +9,24 @@ namespace Debate.Services
             Preferences.Remove("DebateTimerMinutes");
             Preferences.Remove("DebateTimerEnabled");
             Preferences.Remove("FlipWhiteTeamText");
-            _debatetimerMinutes = 5;
+            _debateTimerMinutes = 5;
             _debateTimerEnabled = true;
             _flipWhiteTeamText = false;
         }
 
-        private int _debatetimerMinutes = Preferences.Get("DebateTimerMinutes", 5);
+        private int _debateTimerMinutes = Preferences.Get("DebateTimerMinutes", 5);
         public int DebateTimerMinutes
         {
             get
             {
-                return _debatetimerMinutes;
+                return _debateTimerMinutes;
             }
             set
             {
-                if (_debatetimerMinutes == value)
+                if (_debateTimerMinutes == value)
                     return;
 
-                _debatetimerMinutes = value;
+                _debateTimerMinutes = value;
                 Preferences.Set("DebateTimerMinutes", value);
             }
         }
