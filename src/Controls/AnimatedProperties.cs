@@ -84,7 +84,6 @@ public class AnimatedProperties
 
             view.InputTransparent = true;
             view.CancelAnimations();
-            view.CancelAnimations();
             view.IsVisible = true;
             Task.Run(async () =>
             {

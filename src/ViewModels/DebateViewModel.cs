@@ -12,7 +12,7 @@ public class DebateViewModel : BaseViewModel
     private readonly bool _shortForm;
 
     public bool Visible_QuestionSelection { get; set; } = true;
-    public TimeSpan TimeRemaining { get; set; } = new TimeSpan(0, 0, 0);
+    public TimeSpan TimeRemaining { get; set; } = TimeSpan.Zero;
     public DebateViewModel(List<Debate.Models.Question> questions, ISettingsService settingsService)
     {
         this._questions = questions.OrderBy(m => Random.Shared.Next()).ToList();
@@ -174,7 +174,6 @@ public class DebateViewModel : BaseViewModel
     {
         MainThread.BeginInvokeOnMainThread(async () =>
         {
-            RaisePropertyChanged(nameof(Command_PreviousQuestion));
             RaisePropertyChanged(nameof(Command_PreviousQuestion));
             RaisePropertyChanged(nameof(Question));
             RaisePropertyChanged(nameof(QuestionHeader));

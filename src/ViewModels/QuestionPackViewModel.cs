@@ -19,8 +19,6 @@ public class QuestionPackViewModel : BaseViewModel
         this._purchaseService = purchaseService;
         this._settingsService = settingsService;
 
-        _ = new Microsoft.Maui.Controls.Page();
-
         if (this.IsReview)
         {
             this._reviewService.ReviewRequestedChanged += (s, e) =>
