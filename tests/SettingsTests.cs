@@ -24,11 +24,13 @@ public class SettingsTests : AppTest
 		Assert.False(settings.DebateTimerEnabled);
 		Assert.Equal(7, settings.DebateTimerMinutes);
 
+		settings.PreferQuestionShortForm = true;
 		settings.Reset();
-		Assert.Equal((true, 5), (settings.DebateTimerEnabled, settings.DebateTimerMinutes));
+		Assert.Equal((true, 5, false), (settings.DebateTimerEnabled, settings.DebateTimerMinutes, settings.PreferQuestionShortForm));
 		settings.DebateTimerMinutes = 7;
 		OpenSettings();
 		Assert.True(Host.Shows("[switch: on]") && Host.Shows("[stepper: - 7 +]"));
+		Assert.False(Host.Run(() => Service.Ioc.GetService<Services.Interfaces.ISettingsService>()).PreferQuestionShortForm);
 	}
 
 	[Fact]

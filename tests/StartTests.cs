@@ -13,6 +13,9 @@ public class StartTests : AppTest
 		foreach (var (name, button) in new[] { ("Classroom", GeneralText.Play), ("Everyday Life", GeneralText.PlayReview), ("World Issues", GeneralText.PlayPremium), ("Grown-up Topics", GeneralText.Play) })
 			Assert.Equal($"[{button}]", lines[lines.IndexOf(name) + 2]);
 		Assert.Contains("[Help]", lines);
+
+		var main = host.Run(() => (ViewModels.MainViewModel)((Microsoft.Maui.Controls.Page)host.Top).BindingContext);
+		Assert.Same(main.QuestionPacks[0], main.QuestionPacks[0]);
 	}
 
 	[Fact]

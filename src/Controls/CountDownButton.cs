@@ -65,7 +65,7 @@ namespace Debate.Controls
 		}
 		
 		public static readonly BindableProperty CommandCountDownFinishedProperty =
-			BindableProperty.Create(nameof(Command), typeof(Command), typeof(CountDownButton), null, BindingMode.OneWay);
+			BindableProperty.Create(nameof(CommandCountDownFinished), typeof(Command), typeof(CountDownButton), null, BindingMode.OneWay);
 
 		public Command CommandCountDownFinished
 		{
@@ -116,7 +116,7 @@ namespace Debate.Controls
 
 		private void UpdateMinHeightAndWidth()
 		{
-			SKPaint paint = new SKPaint
+			using SKPaint paint = new SKPaint
 			{
 				Color = TextColor.ToSKColor(),
 				TextSize = TextSize,
@@ -126,7 +126,7 @@ namespace Debate.Controls
 			};
 			
 			HeightRequest = TextSize + Padding.VerticalThickness;
-			WidthRequest = Math.Max(MinimumHeightRequest, paint.MeasureText(Text) + Padding.VerticalThickness);
+			WidthRequest = Math.Max(MinimumWidthRequest, paint.MeasureText(Text) + Padding.HorizontalThickness);
 			this.InvalidateMeasure();
 		}
 
@@ -138,7 +138,7 @@ namespace Debate.Controls
             var size = e.Info.Size;
 			var scale = (float)(size.Width / Width);
 			
-			canvas.Clear(BackgroundColor!.ToSKColor());
+			canvas.Clear(BackgroundColor?.ToSKColor() ?? SKColors.Transparent);
 
 			using var paint =
 				new SKPaint
@@ -194,6 +194,8 @@ namespace Debate.Controls
                                 control.ScaleTo(1.1, 250)
                                     .ContinueWith(m => control.ScaleTo(1, 250));
                             }
+                            else
+                                control.Timer?.Dispose();
                             
 							return;
 						}

@@ -63,7 +63,7 @@ namespace Debate.Controls
             contentHeight += padding.VerticalThickness;
 
             double height = ResolveConstraints(heightConstraint, Stack.Height, contentHeight, Stack.MinimumHeight, Stack.MaximumHeight);
-			double width = ResolveConstraints(widthConstraint, Stack.Width, widthConstraint, Stack.MinimumWidth, Stack.MaximumWidth);
+			double width = ResolveConstraints(widthConstraint + padding.HorizontalThickness, Stack.Width, widthConstraint + padding.HorizontalThickness, Stack.MinimumWidth, Stack.MaximumWidth);
 
 			return new Size(width, height);
 		}

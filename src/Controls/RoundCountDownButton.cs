@@ -85,7 +85,7 @@ namespace Debate.Controls
             set => SetValue(FinishedCommandProperty, value);
         }
 
-        public static readonly BindableProperty CountDownFinishedCommandProperty = BindableProperty.Create("Command", typeof(Command), typeof(RoundCountDownButton), null,
+        public static readonly BindableProperty CountDownFinishedCommandProperty = BindableProperty.Create("CountDownFinishedCommand", typeof(Command), typeof(RoundCountDownButton), null,
                 BindingMode.TwoWay);
 
         public Command CountDownFinishedCommand

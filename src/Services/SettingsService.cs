@@ -9,9 +9,11 @@ namespace Debate.Services
             Preferences.Remove("DebateTimerMinutes");
             Preferences.Remove("DebateTimerEnabled");
             Preferences.Remove("FlipWhiteTeamText");
+            Preferences.Remove("PreferQuestionShortForm");
             _debateTimerMinutes = 5;
             _debateTimerEnabled = true;
             _flipWhiteTeamText = false;
+            _preferQuestionShortForm = false;
         }
 
         private int _debateTimerMinutes = Preferences.Get("DebateTimerMinutes", 5);
